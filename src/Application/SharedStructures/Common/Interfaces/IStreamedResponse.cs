@@ -1,0 +1,9 @@
+namespace BoardSharedStructures
+{
+    public interface IStreamedResponse
+    {
+
+        void CopyStream();
+    }
+
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace BoardBaseClasses {
+    public  interface BoardRunnable {
+        Guid Guid { get; set; }
+    }
+}

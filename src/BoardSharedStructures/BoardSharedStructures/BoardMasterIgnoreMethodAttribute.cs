@@ -1,0 +1,10 @@
+using System;
+
+
+namespace BoardUtilities
+{
+	[AttributeUsage(AttributeTargets.Method)]
+	public sealed class BoardMasterIgnoreMethodAttribute : Attribute
+	{
+	}
+}

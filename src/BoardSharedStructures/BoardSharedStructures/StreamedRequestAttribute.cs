@@ -1,0 +1,9 @@
+using System;
+
+namespace BoardUtilities
+{
+	[AttributeUsage(AttributeTargets.Method)]
+	public sealed class StreamedRequestAttribute : Attribute
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardSharedStructures
+{
+    public enum FormatOptions
+    {
+        Automatic = 0,
+        Manual = 1
+    }
+}

@@ -1,0 +1,9 @@
+using System.Data;
+
+namespace BoardSharedStructures
+{
+    public interface IBoardResultViewer
+    {
+        void ShowResult(DataTable table);
+    }
+}

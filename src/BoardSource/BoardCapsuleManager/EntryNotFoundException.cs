@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace BoardCapsuleManager
+{
+    [Serializable]
+    public class EntryNotFoundException : Exception
+    {
+        public EntryNotFoundException(String message) : base(message)
+        {
+        }
+
+        protected EntryNotFoundException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+    }
+}

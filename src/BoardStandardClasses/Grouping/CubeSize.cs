@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+using BoardUtilities;
+
+namespace BoardSharedStructures
+{
+    [DataContract(Namespace = BoardDataContractNamespace.CS)]
+    [XmlRoot(Namespace = BoardDataContractNamespace.CS)]
+    [Serializable]
+    public class CubeSize
+    {
+        /// <summary>
+        /// Dimensione del cubo in byte
+        /// </summary>
+        public Int64 Size { get; set; }
+
+        /// <summary>
+        /// Dimensione del cubo in byte in formato leggibile
+        /// </summary>
+        public String FormattedSize { get; set; }
+    }
+}

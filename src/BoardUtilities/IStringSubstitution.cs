@@ -1,0 +1,13 @@
+namespace BoardUtilities
+{
+    /// <summary>
+    /// Interface IStringSubstitution
+    /// </summary>
+    public interface IStringSubstitution
+    {
+        /// <summary>
+        /// Displays the parsed string.
+        /// </summary>
+        void DisplayParsedString();
+    }
+}

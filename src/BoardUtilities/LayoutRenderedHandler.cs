@@ -1,0 +1,7 @@
+namespace BoardUtilities
+{
+    /// <summary>
+    /// Delegate LayoutRenderedHandler
+    /// </summary>
+    public delegate void LayoutRenderedHandler(IBoardToolboxControlWithLayout control);
+}

@@ -1,0 +1,28 @@
+namespace BoardUtilities
+{
+    /// <summary>
+    /// Enum LayoutStatus
+    /// </summary>
+    public enum LayoutStatus : byte 
+    { 
+        /// <summary>
+        /// The ok
+        /// </summary>
+        Ok = 0, 
+        
+        /// <summary>
+        /// The warning
+        /// </summary>
+        Warning = 1,
+        
+        /// <summary>
+        /// The fixable not ok
+        /// </summary>
+        FixableNotOk = 2,
+        
+        /// <summary>
+        /// The not ok
+        /// </summary>
+        NotOk = 3
+    }
+}

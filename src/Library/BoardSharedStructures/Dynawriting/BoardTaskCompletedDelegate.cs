@@ -1,0 +1,9 @@
+using System;
+
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// Delegato per esecuzione attività in background
+    /// </summary>
+    public delegate void BoardTaskCompletedDelegate(Guid taskGuid);
+}

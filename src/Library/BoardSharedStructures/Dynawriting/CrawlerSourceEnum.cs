@@ -1,0 +1,11 @@
+namespace BoardSharedStructures
+{
+    public enum CrawlerSourceEnum : byte
+    {
+        Capsule,
+        ScreenTitle,
+        CubeName,
+        EntityName,
+        EntityMember
+    }
+}

@@ -1,0 +1,14 @@
+namespace BoardUtilities
+{
+    public class IsNumericResponse
+    {
+        public bool isNumeric;
+        public double result;
+
+        public IsNumericResponse(bool isNum, double value)
+        {
+            isNumeric = isNum;
+            result = value;
+        }
+    }
+}

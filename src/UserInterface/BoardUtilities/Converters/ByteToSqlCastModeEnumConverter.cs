@@ -1,0 +1,36 @@
+using System;
+using System.Windows.Data;
+using System.Linq;
+using System.Windows.Markup;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Resources;
+
+namespace BoardUtilities
+{
+    [ValueConversion(typeof(byte), typeof(SqlCastModeEnum))]
+    public class ByteToSqlCastModeEnumConverter : IValueConverter
+    {
+        #region IValueConverter Members
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // This handles a conversion from source property to target
+            if ((byte)value == 0) 
+                return SqlCastModeEnum.As_Is;
+            else
+                return  SqlCastModeEnum.Convert;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // This handles a conversion from the target property back to the source property
+            if ( (SqlCastModeEnum)value == SqlCastModeEnum.As_Is) 
+                return 0;
+            else
+                return  1;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Windows.Data;
+using System.Linq;
+using System.Windows.Markup;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Resources;
+
+namespace BoardUtilities
+{
+    [ValueConversion(typeof(byte), typeof(SqlDateModeEnum))]
+    public class ByteToSqlDateModeEnumConverter : IValueConverter
+    {
+        #region IValueConverter Members
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // This handles a conversion from source property to target
+            if ((byte)value == 0) 
+                return SqlDateModeEnum.Number;
+            else
+                return  SqlDateModeEnum.Text;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // This handles a conversion from the target property back to the source property
+            if ( (SqlDateModeEnum)value == SqlDateModeEnum.Number) 
+                return 0;
+            else
+                return  1;
+        }
+        #endregion
+    }
+}
