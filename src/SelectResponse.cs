@@ -4,8 +4,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using BoardBaseClasses;
-using BoardSettingsCommon.ClientFilters;
-using BoardSettingsCommon.ServerFilters;
 using BoardUtilities;
 
 namespace BoardSharedStructures

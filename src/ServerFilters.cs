@@ -6,9 +6,6 @@ using System.Linq;
 using System.Xml.Serialization;
 
 using BoardUtilities;
-using BoardSettingsCommon.ClientFilters;
-using BoardSettingsCommon.CommonFilters;
-using BoardSettingsCommon.ServerFilters;
 
 namespace BoardSharedStructures
 {

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 using BoardUtilities;
-using BoardSettingsCommon.CommonFilters;
 
 namespace BoardSharedStructures
 {

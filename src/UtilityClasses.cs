@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 
 using BoardBaseClasses;
 using BoardSharedStructures;
-using BoardSettingsCommon;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 

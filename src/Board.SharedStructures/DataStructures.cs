@@ -6,7 +6,6 @@ using BoardUtilities;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Xml.Serialization;
-using BoardUtilities.Extensions;
 namespace BoardSharedStructures
 {
 	[Serializable, XmlRoot(Namespace = "http://jalmenia.com/Schemas/"), DataContract(Namespace = "http://jalmenia.com/Schemas/")]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BoardSecurityImplementation;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using System.ComponentModel;

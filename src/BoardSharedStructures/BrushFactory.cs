@@ -1,4 +1,3 @@
-using BoardSecurityImplementation;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System;

@@ -9,7 +9,6 @@ using BoardSilverlightSharedStructures;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 #if !WPF
-using BoardContract;
 #endif
 
 namespace BoardSharedStructures

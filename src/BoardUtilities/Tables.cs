@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using BoardCoreSharedStructures;
-using BoardCulture;
 using BoardSharedStructures.Json;
 
 namespace BoardUtilities

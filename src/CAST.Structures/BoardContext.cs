@@ -1,5 +1,3 @@
-using BoardCommonUtilities;
-using BoardShared;
 using System;
 using System.Xml.Serialization;
 

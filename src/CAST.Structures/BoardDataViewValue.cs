@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Media;
 using System.Windows;
-using BoardCommonUtilities;
-using BoardSecurityImplementation;
 
 namespace BoardSharedStructures
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.ComponentModel;
 using System.Windows.Media;
-using BoardCommonUtilities;
 using System.Windows;
 
 namespace BoardSharedStructures

@@ -1,7 +1,6 @@
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
-using BoardCommonUtilities;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using System.ComponentModel;

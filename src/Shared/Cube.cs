@@ -1,6 +1,5 @@
 using BoardBaseClasses;
 using BoardSilverlightSharedStructures;
-using BoardSilverlightSharedStructures.EntityDataProviderZZZ;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 

@@ -1,5 +1,4 @@
 using BoardBaseClasses;
-using BoardSilverlightSharedStructures.EntityDataProviderZZZ;
 
 using System.Globalization;
 using System.Linq;

@@ -9,8 +9,6 @@ using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
 using Procedures;
 using System.ServiceModel.Dispatcher;
-using BoardLicensing;
-using BoardUtilities.Workbooks;
 
 namespace BoardSharedStructures
 {

@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using BoardBaseClasses;
 using BoardUtilities;
 using BoardUtilities.Globalization;
-using BoardUtilities.InterProcessInterface;
-using BoardUtilities.Navigation;
-using BoardUtilities.Printing;
-using BoardUtilities.Reporting;
-using BoardUtilities.Workbooks;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,14 +11,10 @@ using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using BoardLicensing;
 using Procedures;
-using BoardUtilities.Helpers.Sys;
 using System.Web;
 using BoardSharedStructures.Utilities.Collections;
 using Microsoft.OData.Edm.Vocabularies.V1;
-using CatWalkController;
-using RCTUtilities;
 
 
 namespace BoardSharedStructures

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using BoardSharedStructures.Services;
 using BoardUtilities;
 
 namespace BoardSharedStructures

@@ -6,7 +6,6 @@ using BoardSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using System.Windows.Controls;
-using BoardSharedStructures.Interfaces;
 using System;
 
 namespace BoardSharedStructures.Odata

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using BoardSharedStructures;
 using BoardUtilities;
 using System;
-using BoardSharedStructures.Interfaces;
 
 namespace BoardSharedStructures.REST
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Printing;
 
 using BoardSharedStructures;
-using BoardSharedStructures.Pins;
 
 
 

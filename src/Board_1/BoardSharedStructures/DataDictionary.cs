@@ -11,12 +11,10 @@ using System.Text;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using BoardSilverlightSharedStructures;
-using BoardSilverlightSharedStructures.Interfaces;
 using BoardSharedStructures.DBManagement;
 using BoardBaseClasses;
 using BoardUtilities;
 using BoardUtilities.Globalization;
-using BoardUtilities.QuickSort;
 using System.Windows.Data;
 
 namespace BoardSharedStructures

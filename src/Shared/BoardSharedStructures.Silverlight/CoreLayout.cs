@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using BoardBaseClasses;
-using BoardBaseClasses.ServiceNotifyHandling;
 using BoardSilverlightSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;

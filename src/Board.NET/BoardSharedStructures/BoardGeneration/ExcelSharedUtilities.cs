@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows;
 using BoardSharedStructures.BoardBaseClasses;
 using BoardUtilities;
-using BoardUtilities.JasonBase;
 using Board.Reporting.Excel;
 using System.Drawing;
 using Board.Reporting;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using BoardSharedStructures.StaticFilterDefinitions;
 using BoardUtilities;
 
 namespace BoardSharedStructures

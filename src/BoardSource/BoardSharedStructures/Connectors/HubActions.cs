@@ -1,4 +1,3 @@
-using BoardCommon.Services.BWS;
 using BoardSharedStructures.BoardConnector.BoardConnectorCore.Services;
 using BoardUtilities;
 using BoardUtilities.Globalization;

@@ -6,7 +6,6 @@ namespace BoardSharedStructures
 	using System;
 	using System.Xml;
     using System.ComponentModel;
-	using BoardEngine;
 	using BoardBaseClasses;
 	using BoardUtilities;
 	[Serializable]

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 namespace BoardUtilities
 {
 	using System.IO.Compression;
-	using BoardEngine;
 	using BoardSharedStructures;
 
     [Serializable]

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BoardSharedStructures.DBManagement;
 using BoardSharedStructures.Security;
 using BoardUtilities;
-using BoardSharedStructures.Services;
 
 namespace BoardSharedStructures
 {

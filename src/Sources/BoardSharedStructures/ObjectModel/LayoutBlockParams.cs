@@ -1,5 +1,4 @@
 using System;
-using BoardApiContract.Response;
 using BoardBaseClasses;
 using System.Xml.Serialization;
 using BoardUtilities;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using BoardBaseClasses;
-using BoardLayout;
 using BoardSharedStructures.BoardBaseClasses;
 using BoardSharedStructures.Json;
 using BoardUtilities;

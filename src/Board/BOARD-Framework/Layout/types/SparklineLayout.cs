@@ -8,7 +8,6 @@ namespace BoardSharedStructures
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
     using BoardBaseClasses;
-    using BoardLayout;
     using BoardSharedStructures.BoardBaseClasses;
     using BoardUtilities;
 

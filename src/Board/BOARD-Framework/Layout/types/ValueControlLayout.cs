@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using BoardBaseClasses;
-using BoardLayout;
 using BoardSharedStructures.BoardBaseClasses;
 using BoardSharedStructures.Json;
 using BoardUtilities;

@@ -9,7 +9,6 @@ using BoardUtilities.Globalization;
 using System.Runtime.Serialization;
 using BoardSharedStructures.BoardBaseClasses;
 using BoardSharedStructures.Json;
-using BoardSharedStructures.Types;
 using Newtonsoft.Json;
 
 using System.Xml.Serialization;
