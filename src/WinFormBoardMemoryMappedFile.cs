@@ -29,7 +29,7 @@ namespace BoardUtilities
         public static object GetValueFromMMF(string strParam, string mmfName)
         {
             bool bMutex;
-            Mutex mutex = new Mutex(true, "BoardMMFMutex" + strParam, out bMutex);
+            System.Threading.Mutex mutex = new System.Threading.Mutex(true, "BoardMMFMutex" + strParam, out bMutex);
 
 	        if (!bMutex)
             {
@@ -60,7 +60,7 @@ namespace BoardUtilities
         public static void SetValueToMMF(string strParam, object value, string mmfName)
         {
             bool bMutex;
-            Mutex mutex = new Mutex(true, "BoardMMFMutex" + strParam, out bMutex);
+            System.Threading.Mutex mutex = new System.Threading.Mutex(true, "BoardMMFMutex" + strParam, out bMutex);
 
 	        if (!bMutex)
             {

@@ -9,8 +9,8 @@ using BoardUtilities.Globalization;
 
 namespace BoardBaseClasses {
     [AttributeUsage(System.AttributeTargets.Property)]
-    public sealed class SkipChangeTracking : Attribute {
-        public SkipChangeTracking() {}
+    public sealed class SkipChangeTrackingAttribute : Attribute {
+        public SkipChangeTrackingAttribute() {}
     }
 
     [XmlRoot(Namespace = "http://jalmenia.com/Schemas/")]
@@ -74,7 +74,7 @@ namespace BoardBaseClasses {
         }
 
         private bool CheckSkipChangeTracking(PropertyInfo field) {
-            object[] values = field.GetCustomAttributes(typeof(SkipChangeTracking), true);
+            object[] values = field.GetCustomAttributes(typeof(SkipChangeTrackingAttribute), true);
             return (values != null && values.Length > 0);
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using BlackBoard.Procedures;
+using Procedures;
 using BoardSharedStructures;
 using BoardSharedStructures.BoardBaseClasses;
 using System.Windows.Threading;
@@ -10,7 +10,7 @@ using BoardUtilities;
 using BoardSilverlightSharedStructures;
 using System.Collections.ObjectModel;
 using BoardSharedStructures.Security;
-using BlackBoard.Procedures.Action;
+using Procedures.Action;
 using KeyFileController;
 using System.Runtime.CompilerServices;
 

@@ -70,7 +70,7 @@ namespace BoardDBConnection
         {
             if (lib != null) lib = lib.Trim();
 
-            if (RDBMStype == RDBMSType.TEXTDRIVER || RDBMStype >= RDBMSType.OLEDBOLAP) return field.Trim();
+            if (RDBMStype == RDBMSType.TEXTDRIVER || RDBMStype >= RDBMSType.OLEDBFOROLAP) return field.Trim();
             string stat = string.Empty;
             if ((!string.IsNullOrEmpty(lib)))
                 stat += ExpQuadre(lib, RDBMStype) + ".";

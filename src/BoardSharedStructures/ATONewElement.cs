@@ -34,7 +34,7 @@ namespace BoardSharedStructures
         [XmlIgnore()]
         public Entity Entity
         {
-            get { return BoardBaseClasses.BoardContext.Current.GetDataDictionary(_DbName).Entities[this.EntityIdx]; }
+            get { return global::BoardBaseClasses.BoardContext.Current.GetDataDictionary(_DbName).Entities[this.EntityIdx]; }
         }
 
         [XmlIgnore()]

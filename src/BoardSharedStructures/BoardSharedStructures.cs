@@ -32,7 +32,9 @@ namespace BoardSharedStructures {
         [Description("Checkbox")]
         Checkbox,
         [Description("Button")]
-        Button
+        Button,
+        [Description("Normal")]
+        AsText = Normal
     };
     #endregion
 

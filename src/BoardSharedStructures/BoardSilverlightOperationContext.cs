@@ -9,7 +9,7 @@ using System.ServiceModel.Dispatcher;
 namespace BoardSharedStructures {
     public class BoardSilverlightOperationContext : IExtension<OperationContext> {
 
-        public BoardBaseClasses.BoardContext CurrentBoardContext { get; set; }
+        public global::BoardBaseClasses.BoardContext CurrentBoardContext { get; set; }
 
         public static BoardSilverlightOperationContext Current {
             get {
@@ -27,7 +27,7 @@ namespace BoardSharedStructures {
         }
 
         public void Attach(OperationContext owner) {
-            CurrentBoardContext = BoardBaseClasses.BoardContext.CreateNew();
+            CurrentBoardContext = global::BoardBaseClasses.BoardContext.CreateNew();
         }
 
         public void Detach(OperationContext owner) {

@@ -10,8 +10,13 @@ namespace BoardSharedStructures
     [XmlRoot(Namespace = "http://vendor.example/Schemas/")]
     public class LayoutContainer
     {
-        readonly string m_reason;
-        readonly LayoutStatus m_status;
+        string m_reason;
+        LayoutStatus m_status;
+
+        public LayoutContainer()
+        {
+            m_reason = string.Empty;
+        }
 
         public LayoutContainer(LayoutStatus status, string reason)
         {
@@ -31,5 +36,9 @@ namespace BoardSharedStructures
 
         [DataMember]
         public LayoutStatus Status { get { return m_status; } }
+
+        public LayoutStatus Level { get { return m_status; } set { m_status = value; } }
+
+        public string Message { get { return m_reason; } set { m_reason = value; } }
     }
 }

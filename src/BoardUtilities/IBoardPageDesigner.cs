@@ -42,6 +42,11 @@ namespace BoardUtilities
         CommandStack CmdStack { get; }
 
         /// <summary>
+        /// Gets or sets the database the page designer works on.
+        /// </summary>
+        string PageDesignerDatabase { get; set; }
+
+        /// <summary>
         /// Gets the true canvas.
         /// </summary>
         /// <value>

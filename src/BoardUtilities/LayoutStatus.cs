@@ -23,6 +23,20 @@ namespace BoardUtilities
         /// <summary>
         /// The not ok
         /// </summary>
-        NotOk = 3
+        NotOk = 3,
+
+        // other names of the same statuses, as the layouts write them
+        OK = Ok,
+        Okay = Ok,
+        Correct = Ok,
+        Green = Ok,
+        Erase = Ok,
+        Yellow = Warning,
+        Information = Warning,
+        Error = NotOk,
+        Red = NotOk,
+        Incorrect = NotOk,
+        ExecutionError = NotOk,
+        ChecksError = NotOk
     }
 }

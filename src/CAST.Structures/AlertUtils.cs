@@ -155,7 +155,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// Gets the last value property in a ValueWrapper's hierarchy
         /// </summary>
-        public static double RecursiveGetLastValue(this BrushWrapper wrapper, ValueWrapper prevValueWrapper)
+        public static double RecursiveGetLastValue(this BrushWrapper wrapper, ValueWrapper prevValueWrapper = null)
         {
             if (wrapper.ValueWrapper == null)
                 return prevValueWrapper.Value;

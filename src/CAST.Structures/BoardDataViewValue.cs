@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Media;
 using System.Windows;
+using BoardUtilities;
 
 namespace BoardSharedStructures
 {

@@ -159,10 +159,10 @@ namespace BoardSharedStructures
                     context.UseExcelFormulas = false;
                 }
 
-                context.SpreadMetaData.ExecuteLayout(_localizer, item.Response, context.SpreadMetaData.Layout.Layout.CoreLayout, isWorksheetLayout: true,
-                    changableValues: true,
-                    collapsedTrees: true,
-                        isPivortTable: context.PivotTableMode,
+                context.SpreadMetaData.ExecuteLayout(_localizer, item.Response, context.SpreadMetaData.Layout.Layout.CoreLayout, IsFormatRows: true,
+                    IsFormatCols: true,
+                    calculateLockedCells: true,
+                        pivotTableMode: context.PivotTableMode,
                         useExcelFormulas: context.UseExcelFormulas,
                         startRow: context.NamedRange.Start.Row, startCol: context.NamedRange.Start.Col);
             }

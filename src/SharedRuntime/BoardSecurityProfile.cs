@@ -478,7 +478,7 @@ namespace BoardSharedStructures.Security
         {
             var ret = new Dictionary<string, TSECURITYACCESS>(StringComparer.OrdinalIgnoreCase);
             var profiles = FolderProfileManager.Load();
-            foreach (var p in profiles.Values)
+            foreach (FolderProfile p in profiles.Values)
             {
                 if (FolderProfiles.Contains(p.Id))
                     foreach (var r in p.Rules)

@@ -18,6 +18,7 @@ namespace BoardSharedStructures
     {
         
         public const int CURRENTVERSION = 2;
+        public const string BOARD_NAMESPACE = BoardDataContractNamespace.CS;
 
         #region start
 

@@ -8,7 +8,7 @@ namespace BoardSharedStructures
 {
     [Serializable]
     [XmlRootAttribute(Namespace = BoardConstants.SchemaNamespace)]
-    public class SiteMapDefinition : BoardBaseClasses.BoardBindableClass
+    public class SiteMapDefinition : global::BoardBaseClasses.BoardBindableClass
     {
         private SiteMapFolder _root;
 

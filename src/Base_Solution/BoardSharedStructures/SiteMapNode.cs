@@ -24,10 +24,10 @@ namespace BoardSharedStructures
             {
                 if (this._realName == null)
                 {
-                    if (BoardBaseClasses.BoardContext.Current.CurrentCapsule == null || this.ID == null)
+                    if (global::BoardBaseClasses.BoardContext.Current.CurrentCapsule == null || this.ID == null)
                         return null;
 
-                    return BoardBaseClasses.BoardContext.Current.CurrentCapsule.ScreenList[new Guid(this.ID)];
+                    return global::BoardBaseClasses.BoardContext.Current.CurrentCapsule.ScreenList[new Guid(this.ID)];
                 }
                     
                 else
@@ -47,11 +47,11 @@ namespace BoardSharedStructures
             if (this.NodeType == NodeType.Capsule)
                 return true;
 
-            if (BoardBaseClasses.BoardContext.Current.CurrentCapsule == null || this.ID == null)
+            if (global::BoardBaseClasses.BoardContext.Current.CurrentCapsule == null || this.ID == null)
                 return false;
 
             //In this case, the Item is a screen. it isvalid if its ID exists in the capsule.ScreenList
-            return BoardBaseClasses.BoardContext.Current.CurrentCapsule.ScreenList.ContainsKey(new Guid(this.ID));
+            return global::BoardBaseClasses.BoardContext.Current.CurrentCapsule.ScreenList.ContainsKey(new Guid(this.ID));
         }
 
         #endregion
@@ -64,10 +64,10 @@ namespace BoardSharedStructures
                 // if _name is null it seems it is first time used
                 if (this._name == null)
                 {
-                    if (BoardBaseClasses.BoardContext.Current.CurrentCapsule == null || this.ID == null)
+                    if (global::BoardBaseClasses.BoardContext.Current.CurrentCapsule == null || this.ID == null)
                         return null;
                     // so we try to get it based on ID (if it's a screen has not a Node) from the ScreenList.
-                    this._name = BoardBaseClasses.BoardContext.Current.CurrentCapsule.ScreenList[new Guid(this.ID)];
+                    this._name = global::BoardBaseClasses.BoardContext.Current.CurrentCapsule.ScreenList[new Guid(this.ID)];
                 }
                     return this._name;
             }

@@ -44,13 +44,13 @@ namespace BoardSharedStructures
                     yield return new LayoutContainer(LayoutStatus.Red, string.Format(localizer.BoardLocalize("Block '{0}' can't use a binary cube."), blockPair.Value.Letter));
                 }
 
-                if (blockPair.Value.AllowChanges && BoardContext.Current.AssignedLicenseType >= KeyFileController.LicenseEnum.FreeViewer)
+                if (blockPair.Value.AllowChanges && (int)BoardContext.Current.AssignedLicenseType >= (int)KeyFileController.LicenseEnum.FreeViewer)
                 {
                     cBK = blockPair;
                     cBK.Value.AllowChanges = false;
                 }
 
-                if (blockPair.Value.BlockType == BlockType.BLD_ALGORITHM && blockPair.Value.AllowChanges)
+                if (blockPair.Value.BlockType == (int)BlockTypeEnum.AlgorithmBlock && blockPair.Value.AllowChanges)
                 {
                     yield return new LayoutContainer(LayoutStatus.Red, localizer.BoardLocalize("DataEntry on an Algorithm Block is not allowed."));
                 }

@@ -1426,7 +1426,7 @@ namespace BoardCapsuleManager
             {
                 CapsuleLock.EnterReadLock();
 
-                if (ignoreProfile && currentUserSecurityProfile.License == LicenseTypes.BasicConnect)
+                if (ignoreProfile && currentUserSecurityProfile.License == LicenseType.BasicConnect)
                     currentUserSecurityProfile = new BoardSecurityProfile
                                                      {
                                                          AllowCapsulesMainFolder = true,
@@ -1667,7 +1667,7 @@ namespace BoardCapsuleManager
             if (ex is ZipException || ex is IOException || ex is UnauthorizedAccessException || ex is PathTooLongException || ex is DirectoryNotFoundException || ex is FileNotFoundException || ex is NotSupportedException)
                 message += " (" + (ex.Message ?? string.Empty) + ")";
 
-            return new BoardServerException(message, ex) { ErrorCode = BoardErrorCodes.BoardException };
+            return new BoardServerException(message, ex) { ErrorCode = (int)BoardErrorCodes.BoardException };
         }
     }
 }

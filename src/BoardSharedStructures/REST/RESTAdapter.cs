@@ -103,9 +103,9 @@ namespace BoardSharedStructures.REST
         /// </summary>
         public override void setWrappedConnections()
         {
-            List<Odata.ODataConnection> connections = Connections.OfType<Odata.ODataConnection>().ToList();
+            List<RESTConnection> connections = Connections.OfType<RESTConnection>().ToList();
             BoardConnectorConnectionWrapper wrapper;
-            foreach (Odata.ODataConnection connection in connections)
+            foreach (RESTConnection connection in connections)
             {
                 wrapper = new BoardConnectorConnectionWrapper() { AdapterName = FriendlyName, Connection = connection };
                 List<RESTQuery> queries = Queries.OfType<RESTQuery>().ToList();

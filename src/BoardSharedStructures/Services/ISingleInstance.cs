@@ -12,7 +12,7 @@ namespace BoardSharedStructures
         /// Attiva l'istanza
         /// </summary>
         [OperationContract]
-        void Activate(BoardBaseClasses.StartupParameters startparams);
+        void Activate(global::BoardBaseClasses.StartupParameters startparams);
 
         /// <summary>
         /// Effettua una ping di attesa per test su caricamento operazioni di ribbon

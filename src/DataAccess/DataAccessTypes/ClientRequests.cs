@@ -312,7 +312,7 @@ namespace BoardSharedStructures {
         {
             return CreateRequest(databaseName,taskDescription,watchProgress,
             !string.IsNullOrEmpty(databaseName) 
-                  ? BoardBaseClasses.BoardContext.Current.GetCacheVersion(databaseName)
+                  ? global::BoardBaseClasses.BoardContext.Current.GetCacheVersion(databaseName)
                   : string.Empty);
         }
 
@@ -325,8 +325,8 @@ namespace BoardSharedStructures {
                 DbName = databaseName, 
                 TaskDescription = taskDescription,
                 CacheVersion = cacheVersion,
-                MachineCookie = BoardBaseClasses.BoardContext.Current.MachineCookie,
-                InstanceUniqueID = BoardBaseClasses.BoardContext.Current.InstanceUniqueID
+                MachineCookie = global::BoardBaseClasses.BoardContext.Current.MachineCookie,
+                InstanceUniqueID = global::BoardBaseClasses.BoardContext.Current.InstanceUniqueID
             };
 
             return request;
@@ -335,8 +335,8 @@ namespace BoardSharedStructures {
         public ClientRequest()
         {
             ClientVersion = Utils.GetSystemVersionString();
-            IsDesignMode = BoardBaseClasses.BoardContext.Current.IsDesignMode;
-            Claim = BoardBaseClasses.BoardContext.Current.Claim;
+            IsDesignMode = global::BoardBaseClasses.BoardContext.Current.IsDesignMode;
+            Claim = global::BoardBaseClasses.BoardContext.Current.Claim;
             if (Claim == null)
             {
                //if we still dont have claim at this stage, we are using SAML
@@ -369,7 +369,7 @@ namespace BoardSharedStructures {
         public static ClientRequestWithFilters CreateRequest(string databaseName, ClientFilters filters, string screenName, string capsulePath, Guid ScreenID)
         {
             ClientRequestWithFilters req =  CreateRequest(databaseName, "Client task", true, filters, screenName, capsulePath);
-            if (BoardBaseClasses.BoardContext.Current.IsProxyService)
+            if (global::BoardBaseClasses.BoardContext.Current.IsProxyService)
             {
                 req.ScreenID =  ScreenID.ToString();
             }

@@ -10,11 +10,11 @@ namespace BoardSharedStructures
     public class ExecuteLayoutArgument { 
         private readonly Guid m_OwnerScreen;
         private readonly string m_DBName;
-        private readonly BoardBaseClasses.MasterSelection m_MasterSelection;
+        private readonly global::BoardBaseClasses.MasterSelection m_MasterSelection;
         private readonly ClientFilters m_Filters;
         private CoreLayout m_CoreLayout;
 
-        public ExecuteLayoutArgument(string dbName, Guid ownerScreen, CoreLayout coreLayout, ClientFilters filters, BoardBaseClasses.MasterSelection masterSelection)
+        public ExecuteLayoutArgument(string dbName, Guid ownerScreen, CoreLayout coreLayout, ClientFilters filters, global::BoardBaseClasses.MasterSelection masterSelection)
         {
             m_DBName = dbName;
             m_CoreLayout = coreLayout;
@@ -34,7 +34,7 @@ namespace BoardSharedStructures
             get { return m_DBName; }
         }
 
-        public BoardBaseClasses.MasterSelection MasterSelection
+        public global::BoardBaseClasses.MasterSelection MasterSelection
         {
             get { return m_MasterSelection; }
         }

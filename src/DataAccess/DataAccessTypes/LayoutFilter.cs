@@ -8,7 +8,7 @@ namespace BoardSharedStructures {
     [DataContractAttribute(Namespace = "http://schemas.example/Schemas/")]
     [XmlRoot(Namespace = "http://schemas.example/Schemas/")]
     [Serializable]
-    public class LayoutFilter : BoardBaseClasses.BoardBindableClass
+    public class LayoutFilter : global::BoardBaseClasses.BoardBindableClass
     {
         private Guid _chosenBlock;
         [XmlIgnore]

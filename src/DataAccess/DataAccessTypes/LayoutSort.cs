@@ -9,7 +9,7 @@ namespace BoardSharedStructures
     [DataContractAttribute(Namespace = "http://schemas.example/Schemas/")]
     [XmlRoot(Namespace = "http://schemas.example/Schemas/")]
     [Serializable]
-    public class LayoutSort : BoardBaseClasses. BoardBindableClass
+    public class LayoutSort : global::BoardBaseClasses. BoardBindableClass
     {
         private Guid _chosenBlock;
         private AscDesc _sortDirection;

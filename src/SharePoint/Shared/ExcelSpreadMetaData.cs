@@ -41,6 +41,14 @@ namespace BoardSharedStructures
 
 		#endregion
 
+		/// <summary>
+		/// Position of the label column in the worksheet range: after the visible blocks when the totals are on the left
+		/// </summary>
+		public int GetLabelColumnPositionBasedOnAlignment()
+		{
+			return Layout.Layout.CoreLayout.TotalsAlign == HorizontalAlign.Left ? Layout.Layout.CoreLayout.Blocks.Where(x => !x.Value.Hidden).ToList().Count : 0;
+		}
+
 		public void ValuesFormatterToExcel(bool isPivotTableMode)
 		{
 			ArrangeValues(isPivotTableMode);
@@ -106,7 +114,7 @@ namespace BoardSharedStructures
 					Values[row, col] = "'" + Values[row, col];
 				}
 			}
-            var start = Layout.Layout.CoreLayout.TotalsAlign == TotalsSide.Left ? 1 + Layout.Layout.CoreLayout.Blocks.Where(x =>!x.Value.Hidden).ToList().Count : 1;
+            var start = Layout.Layout.CoreLayout.TotalsAlign == HorizontalAlign.Left ? 1 + Layout.Layout.CoreLayout.Blocks.Where(x =>!x.Value.Hidden).ToList().Count : 1;
             for (var col = start ; col < Values.GetUpperBound(1) + 1; col++)
 			{
 				if (Values[0, col] == null) continue;
@@ -164,7 +172,7 @@ namespace BoardSharedStructures
 					return new List<int> { 0 };
 				if (Layout.Layout.CoreLayout.ByColIdx.Count == 0)
 					return new List<int> { 1 };
-				if (Layout.Layout.CoreLayout.TotalsAlign == TotalsSide.Left)
+				if (Layout.Layout.CoreLayout.TotalsAlign == HorizontalAlign.Left)
 				{
 					columnIndex += Layout.Layout.CoreLayout.Blocks.Count;
 				}
@@ -173,7 +181,7 @@ namespace BoardSharedStructures
             var result = new List<int>();
 			for (var j = 1; j <= Layout.Layout.CoreLayout.ByRowIdx.Count; j++)
 			{
-                var index = Layout.Layout.CoreLayout.TotalsAlign == TotalsSide.Left ? j + Layout.Layout.CoreLayout.Blocks.Where(x => !x.Value.Hidden).ToList().Count : j  ;
+                var index = Layout.Layout.CoreLayout.TotalsAlign == HorizontalAlign.Left ? j + Layout.Layout.CoreLayout.Blocks.Where(x => !x.Value.Hidden).ToList().Count : j  ;
 				result.Add(index);
 			}
 			return result;

@@ -22,7 +22,7 @@ namespace BoardUtilities
 				logKey = BoardSharedStructures.ServerSettings.Default.LogEncryptionPassword;
 			}
 
-			return BoardStringEncrypter.EncryptString(inString, logKey);
+			return Utils.Encrypt(inString, logKey);
 		}
 		public static string DescryptString(string crypted)
 		{
@@ -35,7 +35,7 @@ namespace BoardUtilities
 				logKey = BoardSharedStructures.ServerSettings.Default.LogEncryptionPassword;
 			}
             
-			return BoardStringEncrypter.DescryptString(crypted, logKey);
+			return Utils.Decrypt(crypted, logKey);
 		}
 		#endregion Encryption json
 		private static readonly ConcurrentDictionary<string, LoggerWrapper> _loggers = new ConcurrentDictionary<string, LoggerWrapper>();

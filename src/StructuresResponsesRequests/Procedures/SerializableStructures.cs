@@ -502,10 +502,12 @@ namespace BoardUtilities
         /// gets the keys of the hash table
         /// </summary>
         [XmlIgnore]
-        public virtual System.Collections.ICollection Keys
+        public virtual ICollection<TKey> Keys
         {
-            get { return data.Keys; }
+            get { var keys = new List<TKey>(data.Count); foreach (TKey key in data.Keys) keys.Add(key); return keys; }
         }
+
+        ICollection IBoardHashtable<TKey, TValue>.Keys { get { return data.Keys; } }
 
         /// <summary>
         /// gets the values of the hash table

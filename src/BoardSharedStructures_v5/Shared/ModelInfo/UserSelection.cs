@@ -13,7 +13,7 @@ namespace BoardSharedStructures
     [XmlRoot(Namespace = "http://schemas.example/Schemas/")]
     [DataContract(Namespace = "http://schemas.example/Schemas/")]
     [Serializable]
-    public class UserSelection : BoardBaseClasses.BoardBindableClass
+    public class UserSelection : global::BoardBaseClasses.BoardBindableClass
     {
         [XmlAttribute]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]

@@ -13,7 +13,7 @@ namespace BoardSharedStructures.Grouping
     /// Wraps a list of items and keeps an observable copy of it together with a flat, expandable view of
     /// its groups, forwarding the change notifications of the items and of their nested groups.
     /// </summary>
-    public class AdvancedObservableDataModel<CustomItem> : BoardBaseClasses.BoardBindableClass, ITreeListViewGroupBase
+    public class AdvancedObservableDataModel<CustomItem> : global::BoardBaseClasses.BoardBindableClass, ITreeListViewGroupBase
         where CustomItem : class, ITreeListViewItem
     {
         private IList<CustomItem> _dataModel;

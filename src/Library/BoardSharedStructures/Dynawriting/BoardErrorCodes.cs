@@ -549,5 +549,6 @@ namespace BoardSharedStructures
         CrawlerScanRequired,
         DatabaseNotSelected,
         CrawlerScanFailed,
+        BoardException,
     }
 }

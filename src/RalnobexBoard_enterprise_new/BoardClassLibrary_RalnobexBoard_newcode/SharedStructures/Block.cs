@@ -48,7 +48,7 @@ namespace BoardSharedStructures
     [KnownType(typeof(BlockStatisticalFunctionProperties))]
     [Serializable]
     [XmlRoot(Namespace = "http://schemas.example/Schemas/")]
-    public abstract class Block : BoardBaseClasses.BoardBindableClass
+    public abstract class Block : global::BoardBaseClasses.BoardBindableClass
     {
         /// <summary>
         /// Returns the element of the given entity in the given database.

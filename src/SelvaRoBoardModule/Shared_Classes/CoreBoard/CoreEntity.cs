@@ -6,7 +6,7 @@ namespace BoardSharedStructures
 	using System;
 	using System.Xml;
     using System.ComponentModel;
-	using BoardBaseClasses;
+	using global::BoardBaseClasses;
 	using BoardUtilities;
 	[Serializable]
 	[DataContract( Namespace = "http://jalmenia.com/Schemas/" )]

@@ -9,7 +9,6 @@ using System.Collections;
 
 namespace BoardDBConnection
 {
-    public enum ConnectionType { ODBC = 0, MSSQL, OleDB };
 
 
     public sealed class BoardDBConnectionFactory
@@ -95,7 +94,7 @@ namespace BoardDBConnection
                 string ms = m_Provider.ToUpper();
                 string userkeyval;
                 string passwkeyval;
-                if (this.m_ConnectionType == ConnectionType.ODBC || this.m_ConnectionType == ConnectionType.MSSQL)
+                if (this.m_ConnectionType == ConnectionType.MSSQL)
                 {
                     userkeyval = "USER ID";
                     passwkeyval = "PASSWORD";

@@ -76,7 +76,7 @@ namespace BoardSharedStructures.Yahoo
         public override void setWrappedConnections()
         {
             BoardConnectorConnectionWrapper connectionWrapper;
-            foreach (var conn in Connections.ToList().OfType<ODataConnection>())
+            foreach (var conn in Connections.ToList().OfType<YahooConnection>())
             {
                 connectionWrapper = new BoardConnectorConnectionWrapper { AdapterName = this.FriendlyName, Connection = conn };
                 foreach (var query in Queries.ToList().OfType<YahooQuery>())

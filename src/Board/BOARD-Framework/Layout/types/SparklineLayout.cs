@@ -7,7 +7,7 @@ namespace BoardSharedStructures
     using System.Linq;
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
-    using BoardBaseClasses;
+    using global::BoardBaseClasses;
     using BoardSharedStructures.BoardBaseClasses;
     using BoardUtilities;
 

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.ServiceModel;
 using System.Xml;
-using BoardSharedStructures.Settings;
 
 namespace BoardSharedStructures.Security
 {

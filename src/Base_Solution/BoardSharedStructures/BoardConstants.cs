@@ -1,0 +1,7 @@
+namespace BoardSharedStructures
+{
+    public static class BoardConstants
+    {
+        public const string SchemaNamespace = BoardDataContractNamespace.CS;
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// What a site map node opens.
+    /// </summary>
+    public enum NodeType
+    {
+        Screen,
+        Capsule
+    }
+}

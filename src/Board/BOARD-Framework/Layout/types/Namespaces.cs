@@ -1,0 +1,7 @@
+namespace BoardSharedStructures
+{
+    public static class Namespaces
+    {
+        public const string LAYOUT_NAMESPACE = BoardDataContractNamespace.CS;
+    }
+}

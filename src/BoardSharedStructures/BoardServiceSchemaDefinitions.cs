@@ -1,0 +1,7 @@
+namespace BoardSharedStructures
+{
+    public static class BoardServiceSchemaDefinitions
+    {
+        public const string SCHEMA = BoardDataContractNamespace.CS;
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// Marks a response.
+    /// </summary>
+    public interface IResponse
+    {
+    }
+}

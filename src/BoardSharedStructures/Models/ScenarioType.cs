@@ -1,0 +1,9 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The type of a scenario
+    /// </summary>
+    public enum ScenarioType
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// Mode of a row formatter
+    /// </summary>
+    public enum RowFormatterMode
+    {
+    }
+}

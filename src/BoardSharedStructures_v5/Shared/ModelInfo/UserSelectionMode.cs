@@ -1,0 +1,11 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// How a user selection applies
+    /// </summary>
+    public enum UserSelectionMode
+    {
+        Keep,
+        To
+    }
+}

@@ -1,0 +1,59 @@
+using Procedures.Action;
+
+namespace Procedures
+{
+    /// <summary>
+    /// Common part of the procedure runners: the context and the walk of the call stack.
+    /// </summary>
+    public abstract class AbstractProcedureRunner
+    {
+        private ProcedureContext m_Context;
+
+        public ProcedureContext Context
+        {
+            get { return m_Context ?? (m_Context = new ProcedureContext()); }
+            set { m_Context = value; }
+        }
+
+        public bool IsInitialized { get; protected set; }
+
+        public abstract void Run();
+
+        /// <summary>
+        /// Takes the action on top of the call stack and leaves in its place the step that follows it in the procedure.
+        /// Returns null when the action is disabled (it is skipped).
+        /// </summary>
+        public IAction GetNextActionOnTheStack()
+        {
+            IAction action = Context.CallStack.Peek();
+            Context.CallStack.Pop();
+            if (action == null)
+            {
+                return null;
+            }
+
+            if (Context.Procedure != null)
+            {
+                var actions = Context.Procedure.AdvancedObservableDataModel.ObservableDataModel;
+                int row = Context.Procedure.GetRowPosition(action);
+                if (row > 0 && row < actions.Count)
+                {
+                    Context.CallStack.Push(actions[row]);
+                }
+            }
+
+            return action.IsDisabled ? null : action;
+        }
+
+        /// <summary>
+        /// The action to run next is put on top of the call stack.
+        /// </summary>
+        protected virtual void ProcessActionResponse(IAction action, ProcedureActionResponse response)
+        {
+            if (response != null && response.NextAction != null)
+            {
+                Context.CallStack.Push(response.NextAction);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace BoardUtilities
+{
+    /// <summary>
+    /// What an entity shows of its elements
+    /// </summary>
+    public enum DisplayEnum
+    {
+        Code,
+        Desc,
+        Both
+    }
+}

@@ -1,0 +1,10 @@
+namespace BoardUtilities
+{
+    /// <summary>
+    /// Period option of a pager (dynabar)
+    /// </summary>
+    public enum DynabarPeriodOptionsEnum
+    {
+        None
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardSharedStructures.Grouping
+{
+    /// <summary>
+    /// Marks an item that can be grouped.
+    /// </summary>
+    public interface IItem
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// A cube of the data dictionary.
+    /// </summary>
+    public interface ICube
+    {
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using BoardCapsuleManager;
+using BoardUtilities;
+using Xunit;
+
+namespace BoardSharedStructures.Tests
+{
+    public class UtilitiesTests
+    {
+        [Serializable]
+        public class Item
+        {
+            public string Name;
+            public List<int> Values = new List<int>();
+        }
+
+        static string NewDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "UtilitiesTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void J05_ClonerCopiesObjectsDeeply()
+        {
+            var o = new Item { Name = "a", Values = { 1, 2 } };
+            foreach (var c in new[] { Cloner.Clone(o), Cloner.XmlClone(o), Cloner.DCSClone(o) })
+            {
+                Assert.NotSame(o.Values, c.Values);
+                Assert.Equal("a", c.Name);
+                Assert.Equal(new[] { 1, 2 }, c.Values);
+            }
+        }
+
+        [Fact]
+        public void J07_DictionaryWrapperKeepsFirstOrReplacesAndThrowsWhenEmpty()
+        {
+            var d = new GenericDictionaryWrapper<string, int>();
+            d.PutIfAbsent("a", 1);
+            d.PutIfAbsent("a", 2);
+            Assert.Equal(1, d["a"]);
+            d.AddOrReplace("a", 3);
+            Assert.Equal(3, d.Get("a"));
+            Assert.Equal(0, d["missing"]);
+            Assert.Equal("a", d.GetFirstKey());
+            d.Remove("a");
+            Assert.Equal(0, d.Count);
+            Assert.Throws<KeyNotFoundException>(() => d.GetFirstKey());
+        }
+
+        [Fact]
+        public void J08_SecureFileRoundTrips()
+        {
+            var file = Path.Combine(NewDir(), "settings.dat");
+            SecureSerializer.WriteSecureFile(new List<string> { "x", "y" }, file);
+            Assert.True(File.Exists(file + "2"));
+            Assert.Equal(new[] { "x", "y" }, SecureSerializer.ReadSecureFile<List<string>>(file));
+        }
+
+        [Fact]
+        public void J08_SecureFileRejectsTamperingAndWrongType()
+        {
+            var file = Path.Combine(NewDir(), "settings.dat");
+            SecureSerializer.WriteSecureFile(new List<string> { "x" }, file);
+            Assert.Throws<Exception>(() => SecureSerializer.ReadSecureFile<Hashtable>(file));
+            foreach (var f in new[] { file, file + "2" })
+            {
+                var bytes = File.ReadAllBytes(f);
+                bytes[bytes.Length - 1] ^= 0xFF;
+                File.WriteAllBytes(f, bytes);
+            }
+            var ex = Assert.Throws<Exception>(() => SecureSerializer.ReadSecureFile<List<string>>(file));
+            Assert.Contains("tampered", ex.Message);
+        }
+
+        [Fact]
+        public void J09_ZipperStoresReadsAndDeletesEntries()
+        {
+            var zip = Path.Combine(NewDir(), "store.zip");
+            Zipper.WriteInZip(new MemoryStream(Encoding.UTF8.GetBytes("hello")), zip, @"folder\a.txt");
+            Zipper.WriteInZip(new MemoryStream(Encoding.UTF8.GetBytes("world")), zip, "b.txt");
+
+            Assert.Equal(new[] { @"folder\a.txt", "b.txt" }, Zipper.ViewZipFiles(zip));
+            Assert.True(Zipper.FileExistsInZip(zip, "/folder/a.txt", true));
+            Assert.Equal("hello", new StreamReader(Zipper.ReadFromZip(zip, @"folder\a.txt")).ReadToEnd());
+            Assert.NotEqual(string.Empty, Zipper.ModifiedDate(zip, "b.txt"));
+            using (var z = Ionic.Zip.ZipFile.Read(zip))
+                Assert.True(z["b.txt"].UsesEncryption);
+
+            Zipper.DeleteInZip(zip, "b.txt");
+            Assert.Equal(new[] { @"folder\a.txt" }, Zipper.ViewZipFiles(zip));
+            Assert.Throws<EntryNotFoundException>(() => Zipper.ReadFromZip(zip, "b.txt"));
+        }
+
+        [Fact]
+        public void J15_PurgeRemovesOldFilesAndHttpFilesWithoutDash()
+        {
+            var dir = NewDir();
+            var plain = Path.Combine(dir, "image.png");
+            var dashed = Path.Combine(dir, "keep-me.png");
+            File.WriteAllText(plain, "");
+            File.WriteAllText(dashed, "");
+
+            TempDirectoryUtilites.PurgeDirectory(dir, 1);
+            Assert.True(File.Exists(plain) && File.Exists(dashed));
+            TempDirectoryUtilites.PurgeHTTPFiles(dir);
+            Assert.False(File.Exists(plain));
+            Assert.True(File.Exists(dashed));
+            TempDirectoryUtilites.PurgeDirectory(dir, 0);
+            Assert.False(File.Exists(dashed));
+        }
+    }
+}
