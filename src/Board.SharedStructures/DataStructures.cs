@@ -516,14 +516,15 @@ namespace BoardSharedStructures
                         }
                     }
                     if (max == -1) throw new Exception(BoardUtilities.Globalization.Localize.Me("ValuesSerialize is not a square matrix and cannot be converted to a multidimensional array."));
-                    Values = new object[value.Length, max];
-                    for (int i = 0; i < Values.GetLength(0); i++)
+                    var values = new object[value.Length, max];
+                    for (int i = 0; i < values.GetLength(0); i++)
                     {
-                        for (int j = 0; j < Values.GetLength(1); j++)
+                        for (int j = 0; j < values.GetLength(1); j++)
                         {
-                            Values[i, j] = value[i][j];
+                            values[i, j] = value[i][j];
                         }
                     }
+                    Values = values;
                 }
                 this.NotifyPropertyChanged("ValuesSerialize");
             }

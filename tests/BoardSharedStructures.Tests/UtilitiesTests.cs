@@ -26,6 +26,65 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
+        public void J03_SerializationHelperRoundTripsBinaryGzipAndXml()
+        {
+            var o = new Item { Name = "a", Values = { 1, 2 } };
+            Assert.Equal("a", ((Item)SerializationHelper.DeserializeFromString(SerializationHelper.SerializeToString(o))).Name);
+            Assert.Equal(new[] { 1, 2 }, ((Item)SerializationHelper.DeserializeFromBytes(SerializationHelper.SerializeToBytes(o))).Values);
+            Assert.Contains("<Name>a</Name>", SerializationHelper.SerializeToXmlString(o));
+
+            var dir = NewDir();
+            var bin = Path.Combine(dir, "a.bin");
+            BinarySerializeDecorator.SaveToPath(bin, o);
+            Assert.Equal("a", BinarySerializeDecorator.LoadFromPath<Item>(bin).Name);
+            Assert.Equal(new List<string> { bin }, BinarySerializeDecorator.LoadFileList(dir, "*.bin"));
+            var xml = Path.Combine(dir, "a.xml");
+            SerializationHelper.SerializeToXmlFile<Item>(o, xml, true);
+            Assert.Equal(new[] { 1, 2 }, SerializationHelper.DeserializeFromXmlFile<Item>(xml).Values);
+
+            var ex = Assert.Throws<BoardServerException>(() => BinarySerializeDecorator.LoadFromPath<Item>(Path.Combine(dir, "missing.bin")));
+            Assert.Equal((int)BoardErrorCodes.PathNotFound, ex.ErrorCode);
+        }
+
+        [Fact]
+        public void J06_HashtablesRoundTripAndConvert()
+        {
+            var doubles = new IntDoubleHashtable();
+            doubles.Add(1, 1.5);
+            doubles.Add(2, 2.5);
+            var doublesBack = Cloner.XmlClone(doubles);
+            Assert.Equal(2, doublesBack.Count);
+            Assert.Equal(2.5, doublesBack[2]);
+
+            var generic = new GenericSerializableHashtable<string, int>(false);
+            generic.Add("One", 1);
+            foreach (var back in new[] { Cloner.XmlClone(generic), Cloner.DCSClone(generic) })
+            {
+                Assert.False(back.IsCaseSensitive);
+                Assert.Equal(1, back["one"]);
+            }
+            var fast = new GenericSerializableHashtableFast<int, string>();
+            fast.Add(7, "seven");
+            Assert.Equal("seven", Cloner.XmlClone(fast)[7]);
+
+            var deepest = new DeepestEntityHashtable();
+            var inner = new IntStringHashtable();
+            inner.Add(3, "c");
+            deepest.Add(5, inner);
+            var roundTrip = DeepestEntityHashtable.FromGenericSerializableHashtable(deepest.ToGenericSerializableHashtable());
+            Assert.Equal("c", roundTrip[5][3]);
+        }
+
+        [Fact]
+        public void J14_StackFramesToStrListsTheInnermostFrames()
+        {
+            var lines = BoardDiagnostic.StackFramesToStr(2).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(2, lines.Length);
+            Assert.Contains("BoardDiagnostic.StackFramesToStr(Int32)", lines[0]);
+            Assert.Contains(nameof(J14_StackFramesToStrListsTheInnermostFrames) + "()", lines[1]);
+        }
+
+        [Fact]
         public void J05_ClonerCopiesObjectsDeeply()
         {
             var o = new Item { Name = "a", Values = { 1, 2 } };

@@ -78,7 +78,7 @@ namespace BoardClientLibrary
                                     }
                                     else if ((layoutResponse.SpreadColAttributes.GetLength(0) + c) < layoutResponse.Values.GetLength(1) && layoutResponse.Values[0,layoutResponse.SpreadColAttributes.GetLength(0) + c] != null)
                                     {
-                                        column.Entity = layoutResponse.Values[0, layoutResponse.Values.GetLength(1) - c].ToString();
+                                        column.Entity = layoutResponse.Values[0, layoutResponse.SpreadColAttributes.GetLength(0) + c].ToString();
                                     }
 
                                     column.Name = colAtt.ElementDescription;

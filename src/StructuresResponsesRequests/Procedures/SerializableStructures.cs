@@ -576,7 +576,7 @@ namespace BoardUtilities
                 }
                 else
                 {
-                    var deserializedHashtable = new Hashtable(value.Length);
+                    var deserializedHashtable = IsCaseSensitive ? new Hashtable(value.Length) : new Hashtable(value.Length, StringComparer.InvariantCultureIgnoreCase);
                     foreach (var tp in value)
                     {
                         if (tp.First != null && !deserializedHashtable.Contains(tp.First))

@@ -28,7 +28,7 @@ namespace BoardUtilities
 				for ( ; lastemptyFrame < st.FrameCount; lastemptyFrame++ )
 				{
 					StackFrame sf = st.GetFrame( lastemptyFrame );
-					if ( sf == null )
+					if ( sf != null )
 						break;
 				}
 				maxFrameCount += lastemptyFrame;
