@@ -27,11 +27,11 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// A control's layout started being edited.
+        /// A control's layout started or stopped being edited.
         /// </summary>
-        public class StartLayoutEditingMessage
+        public abstract class LayoutEditingMessage
         {
-            public StartLayoutEditingMessage(Guid screen, Guid control)
+            protected LayoutEditingMessage(Guid screen, Guid control)
             {
                 Screen = screen;
                 Control = control;
@@ -43,19 +43,23 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
+        /// A control's layout started being edited.
+        /// </summary>
+        public class StartLayoutEditingMessage : LayoutEditingMessage
+        {
+            public StartLayoutEditingMessage(Guid screen, Guid control) : base(screen, control)
+            {
+            }
+        }
+
+        /// <summary>
         /// A control's layout stopped being edited.
         /// </summary>
-        public class EndLayoutEditingMessage
+        public class EndLayoutEditingMessage : LayoutEditingMessage
         {
-            public EndLayoutEditingMessage(Guid screen, Guid control)
+            public EndLayoutEditingMessage(Guid screen, Guid control) : base(screen, control)
             {
-                Screen = screen;
-                Control = control;
             }
-
-            public Guid Screen { get; private set; }
-
-            public Guid Control { get; private set; }
         }
     }
 }
