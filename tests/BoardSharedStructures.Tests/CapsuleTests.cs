@@ -107,5 +107,17 @@ namespace BoardSharedStructures.Tests
             Assert.True(loaded[@"Sales\A.cpsx"].IsPinned);
             Assert.Equal(4, loaded[@"Sales\A.cpsx"].Rating);
         }
+
+        [Fact]
+        public void J40_ScreenTilesOfTwoScreensRoundTripThroughXml()
+        {
+            var tiles = new ScreenTilesConfiguration();
+            tiles.Configurations.Add(Guid.NewGuid(), new ScreenTileConfiguration { SerializedLayout = "<Tiles>Sales</Tiles>" });
+            tiles.Configurations.Add(Guid.NewGuid(), new ScreenTileConfiguration { SerializedLayout = "<Tiles>Margin</Tiles>" });
+            SerializationHelper.SerializeToXmlFile<ScreenTilesConfiguration>(tiles, _root + "tiles.xml");
+            var back = SerializationHelper.DeserializeFromXmlFile<ScreenTilesConfiguration>(_root + "tiles.xml");
+            Assert.True(back.HasConfigurations);
+            Assert.Equal(tiles.Configurations.data.Select(t => t.Key + t.Value.SerializedLayout), back.Configurations.data.Select(t => t.Key + t.Value.SerializedLayout));
+        }
     }
 }

@@ -63,6 +63,15 @@ namespace BoardSharedStructures.Tests
                 Assert.False(back.IsCaseSensitive);
                 Assert.Equal(1, back["one"]);
             }
+            var skus = new GenericSerializableHashtable<string, int>(true);
+            skus.Add("SKU-7a", 1);
+            skus.Add("SKU-7A", 2);
+            foreach (var back in new[] { Cloner.XmlClone(skus), Cloner.DCSClone(skus), Cloner.Clone(skus), DataContractClone(skus) })
+            {
+                Assert.True(back.IsCaseSensitive);
+                Assert.Equal(2, back.Count);
+                Assert.Equal(2, back["SKU-7A"]);
+            }
             var fast = new GenericSerializableHashtableFast<int, string>();
             fast.Add(7, "seven");
             Assert.Equal("seven", Cloner.XmlClone(fast)[7]);
@@ -73,6 +82,17 @@ namespace BoardSharedStructures.Tests
             deepest.Add(5, inner);
             var roundTrip = DeepestEntityHashtable.FromGenericSerializableHashtable(deepest.ToGenericSerializableHashtable());
             Assert.Equal("c", roundTrip[5][3]);
+        }
+
+        private static T DataContractClone<T>(T o)
+        {
+            var serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(T));
+            using (var stream = new MemoryStream())
+            {
+                serializer.WriteObject(stream, o);
+                stream.Position = 0;
+                return (T)serializer.ReadObject(stream);
+            }
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Xml.Serialization;
+using BoardUtilities;
 
 namespace BoardSharedStructures
 {
@@ -10,18 +12,32 @@ namespace BoardSharedStructures
     [Serializable]
     public class ScreenTilesConfiguration
     {
-        private Dictionary<Guid, ScreenTileConfiguration> _configurations;
+        private ScreenTileConfigurations _configurations;
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public Dictionary<Guid, ScreenTileConfiguration> Configurations
+        public ScreenTileConfigurations Configurations
         {
-            get { return _configurations ?? (_configurations = new Dictionary<Guid, ScreenTileConfiguration>()); }
+            get { return _configurations ?? (_configurations = new ScreenTileConfigurations()); }
+            set { _configurations = value; }
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool HasConfigurations
         {
             get { return _configurations != null && _configurations.Count > 0; }
+        }
+    }
+
+    /// <summary>
+    /// The screens' tile layouts, by screen guid, in a store that XmlSerializer takes.
+    /// </summary>
+    [Serializable]
+    public class ScreenTileConfigurations : GenericSerializableHashtableFast<Guid, ScreenTileConfiguration>
+    {
+        [XmlIgnore]
+        public new Dictionary<Guid, ScreenTileConfiguration>.ValueCollection Values
+        {
+            get { return data.Values; }
         }
     }
 

@@ -20,7 +20,8 @@ namespace Procedures
         public abstract void Run();
 
         /// <summary>
-        /// Takes the action on top of the call stack and leaves in its place the step that follows it in the procedure.
+        /// Takes the action on top of the call stack and leaves in its place the step that follows it in the procedure,
+        /// unless that step already stands under it (an action that could not run yet was pushed back on it).
         /// Returns null when the action is disabled (it is skipped).
         /// </summary>
         public IAction GetNextActionOnTheStack()
@@ -36,7 +37,8 @@ namespace Procedures
             {
                 var actions = Context.Procedure.AdvancedObservableDataModel.ObservableDataModel;
                 int row = Context.Procedure.GetRowPosition(action);
-                if (row > 0 && row < actions.Count)
+                IAction below = Context.CallStack.Peek();
+                if (row > 0 && row < actions.Count && (below == null || below.ID != actions[row].ID))
                 {
                     Context.CallStack.Push(actions[row]);
                 }

@@ -41,14 +41,6 @@ namespace BoardSharedStructures
 
 		#endregion
 
-		/// <summary>
-		/// Position of the label column in the worksheet range: after the visible blocks when the totals are on the left
-		/// </summary>
-		public int GetLabelColumnPositionBasedOnAlignment()
-		{
-			return Layout.Layout.CoreLayout.TotalsAlign == HorizontalAlign.Left ? Layout.Layout.CoreLayout.Blocks.Where(x => !x.Value.Hidden).ToList().Count : 0;
-		}
-
 		public void ValuesFormatterToExcel(bool isPivotTableMode)
 		{
 			ArrangeValues(isPivotTableMode);

@@ -529,6 +529,14 @@ namespace BoardUtilities
 
         private bool m_isCaseSensitive = true;
 
+        // A DataContract serializer runs no constructor and sets DataValuesSerialize before IsCaseSensitive:
+        // start case-sensitive, as the constructor does, so that no key is dropped before IsCaseSensitive comes.
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            m_isCaseSensitive = true;
+        }
+
         [XmlAttribute]
         [DataMember]
         public bool IsCaseSensitive
