@@ -1,5 +1,3 @@
-using System;
-
 namespace BoardSharedStructures
 {
     /// <summary>
@@ -7,20 +5,5 @@ namespace BoardSharedStructures
     /// </summary>
     public interface IBoardDataViewValue
     {
-        string GetFormattedValue();
-
-        Guid GetBlockID();
-
-        int GetColumnLTVGenum();
-
-        int GetColumnTypeEnum();
-
-        int GetRowLTVGenum();
-
-        bool HasColumnAttribute();
-
-        bool IsLTVGValue();
-
-        bool IsLTVGValueOrTotal();
     }
 }

@@ -1470,32 +1470,6 @@ namespace BoardUtilities
 
 		#endregion Remove Domain
 
-		#region GetPackUrlString
-		/// <summary>
-		/// Gets the pack URI of a resource compiled into an assembly, from its manifest resource name,
-		/// e.g. "Asm.Folder.Image.File.png" in assembly "Asm" gives "pack://application:,,,/Asm;component/Folder/Image/File.png".
-		/// </summary>
-		/// <param name="manifestResourceName">The manifest resource name.</param>
-		/// <param name="assemblyName">The name of the assembly holding the resource.</param>
-		/// <returns>The pack URI.</returns>
-		public static string GetPackUrlString(string manifestResourceName, string assemblyName)
-		{
-			string path = manifestResourceName;
-			if (path.StartsWith(assemblyName + "."))
-			{
-				path = path.Substring(assemblyName.Length + 1);
-			}
-
-			int extensionIndex = path.LastIndexOf('.');
-			if (extensionIndex > 0)
-			{
-				path = path.Substring(0, extensionIndex).Replace('.', '/') + path.Substring(extensionIndex);
-			}
-
-			return string.Format("pack://application:,,,/{0};component/{1}", assemblyName, path);
-		}
-		#endregion GetPackUrlString
-
 		#region Clean Screen
 		/// <summary>
 		/// Cleans the screen from container.

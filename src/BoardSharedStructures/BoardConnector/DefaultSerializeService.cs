@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
+using BoardUtilities;
 
 namespace BoardSharedStructures
 {
@@ -48,8 +48,7 @@ namespace BoardSharedStructures
         {
             try
             {
-                using (FileStream stream = File.Create(filePath))
-                    new BinaryFormatter().Serialize(stream, items ?? new List<T>());
+                SerializationHelper.SerializeToBinaryFile(items ?? new List<T>(), filePath);
                 return true;
             }
             catch (Exception)
@@ -62,8 +61,7 @@ namespace BoardSharedStructures
         {
             if (!File.Exists(filePath))
                 return new List<T>();
-            using (FileStream stream = File.OpenRead(filePath))
-                return (List<T>)new BinaryFormatter().Deserialize(stream);
+            return (List<T>)SerializationHelper.DeserializeFromBinaryFile(filePath);
         }
     }
 }

@@ -1,5 +1,3 @@
-using BoardSharedStructures;
-
 namespace BoardUtilities
 {
     /// <summary>
@@ -7,14 +5,5 @@ namespace BoardUtilities
     /// </summary>
     public interface IBoardDataTable
     {
-        int RowsCount { get; }
-
-        int ColumnsCount { get; }
-
-        BoardDataViewValue GetCell(int row, int col);
-
-        double GetColumnMaxValue(int originalCol);
-
-        double GetColumnMinValue(int originalCol);
     }
 }
