@@ -15,12 +15,7 @@ namespace BoardCapsuleManager
         public static MemoryStream ToMemoryStream(this Stream stream)
         {
             var ms = new MemoryStream();
-            byte[] buffer = new byte[BUFFERSIZE];
-            int actual;
-            while ((actual = stream.Read(buffer, 0, buffer.Length)) != 0)
-            {
-                ms.Write(buffer, 0, actual);
-            }
+            stream.CopyTo(ms, BUFFERSIZE);
             ms.Position = 0;
             return ms;
         }
