@@ -48,14 +48,8 @@ namespace Procedures
         }
 
         /// <summary>
-        /// The action to run next is put on top of the call stack.
+        /// Handles what the action answered; the action it names to run next goes on top of the call stack.
         /// </summary>
-        protected virtual void ProcessActionResponse(IAction action, ProcedureActionResponse response)
-        {
-            if (response != null && response.NextAction != null)
-            {
-                Context.CallStack.Push(response.NextAction);
-            }
-        }
+        protected abstract void ProcessActionResponse(IAction action, ProcedureActionResponse response);
     }
 }
