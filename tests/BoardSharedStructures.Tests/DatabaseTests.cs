@@ -70,6 +70,8 @@ namespace BoardSharedStructures.Tests
             var sql = new BoardDBConnectionFactory("Provider=SQLNCLI11;Server=db;Database=x", "board", "pw", 30);
             Assert.Equal(ConnectionType.MSSQL, sql.ConnectionType);
             Assert.Equal("Server=db;Database=x;USER ID=board;PASSWORD=pw", sql.Provider);
+            Assert.Equal(sql.Provider, new BoardDBConnectionFactory("Server=db;Provider=SQLNCLI11;Database=x", "board", "pw", 30).Provider);
+            Assert.Equal(sql.Provider, new BoardDBConnectionFactory("Server=db;Database=x;Provider=SQLNCLI11", "board", "pw", 30).Provider);
         }
 
         [Fact]

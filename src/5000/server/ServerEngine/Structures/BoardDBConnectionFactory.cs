@@ -64,11 +64,11 @@ namespace BoardDBConnection
                 m_Factory = DbProviderFactories.GetFactory("System.Data.SqlClient");
                 m_ConnectionType = ConnectionType.MSSQL;
                 int indextronc = cs.IndexOf("PROVIDER=SQLNCLI");
-                int endIndextronc = cs.IndexOf(";");
+                int endIndextronc = indextronc > -1 ? cs.IndexOf(";", indextronc) : -1;
 
-                if ((indextronc > -1) && (endIndextronc > -1))
+                if (indextronc > -1)
                 {
-                    m_Provider = connectionString.Remove(indextronc, (endIndextronc - indextronc + 1));
+                    m_Provider = connectionString.Remove(indextronc, ((endIndextronc > -1 ? endIndextronc : cs.Length - 1) - indextronc + 1));
                 }
             }
             else
@@ -244,9 +244,9 @@ namespace BoardDBConnection
             {
                 ReplacementString = "SELECT DISTINCT * FROM ";
             }
-            string PatternQuery = @"SELECT\s.*FROM\s";
+            string PatternQuery = @"SELECT\s(?>[^()]|(?<p>\()|(?<-p>\)))*?(?(p)(?!))FROM\s";
             Regex regTemp = new System.Text.RegularExpressions.Regex(PatternQuery, RegexOptions.Multiline | RegexOptions.IgnoreCase);
-            return "SELECT Count(*) AS demo123987645 FROM (" + regTemp.Replace(query, ReplacementString) + ") t";
+            return "SELECT Count(*) AS demo123987645 FROM (" + regTemp.Replace(query, ReplacementString, 1) + ") t";
 
         }
 
@@ -274,7 +274,7 @@ namespace BoardDBConnection
                     string qUPPER = query.ToUpper();
                     int startIndex = qUPPER.IndexOf("SELECT ");
                     int distinctIndex = qUPPER.IndexOf("DISTINCT ");
-                    if (distinctIndex > 0)
+                    if (distinctIndex > 0 && distinctIndex == startIndex + 7)
                         newQuery = query.Insert(distinctIndex + 9, "FIRST " + value + " ");
                     else
                         newQuery = query.Insert(startIndex + 7, "FIRST " + value + " ");
@@ -283,7 +283,7 @@ namespace BoardDBConnection
                     string queryUPPER = query.ToUpper();
                     int startIndexM = queryUPPER.IndexOf("SELECT ");
                     int distinctIndexM = queryUPPER.IndexOf("DISTINCT ");
-                    if (distinctIndexM > 0)
+                    if (distinctIndexM > 0 && distinctIndexM == startIndexM + 7)
                         newQuery = query.Insert(distinctIndexM + 9, "TOP " + value + " ");
                     else
                         newQuery = query.Insert(startIndexM + 7, "TOP " + value + " ");
@@ -378,6 +378,7 @@ namespace BoardDBConnection
             DataTable dt = new DataTable();
             DataColumn dc;
             ArrayList am = new ArrayList();
+            ArrayList ordinals = new ArrayList();
 
             for (int i = 0; i < dtSchema.Rows.Count; i++)
             {
@@ -393,6 +394,7 @@ namespace BoardDBConnection
                     dc.AllowDBNull = true;
                     dc.ReadOnly = Convert.ToBoolean(dtSchema.Rows[i]["IsReadOnly"]);
                     am.Add(dc.ColumnName);
+                    ordinals.Add(i);
                     dt.Columns.Add(dc);
                 }
             }
@@ -408,7 +410,7 @@ namespace BoardDBConnection
                 DataRow dr = dt.NewRow();
                 for (int i = 0; i < am.Count; i++)
                 {
-                    dr[(string)am[i]] = _reader.GetValue(i);
+                    dr[(string)am[i]] = _reader.GetValue((int)ordinals[i]);
                 }
 
                 dt.Rows.Add(dr);
