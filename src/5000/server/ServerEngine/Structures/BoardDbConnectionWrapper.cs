@@ -103,6 +103,7 @@ namespace BoardDBConnection
             catch (Exception e)
             {
                 BoardUtilities.BoardAsyncLogger.Log(ServerFolders.LogPath + "SQLError.log", e.Message, false);
+                throw;
             }
             return null;
 
