@@ -186,7 +186,7 @@ namespace BoardDBConnection
                 }
                 else
                 {
-                    int fromIndex = query.IndexOf("FROM");
+                    int fromIndex = new Regex("\\s{1,}FROM\\s{1,}", RegexOptions.IgnoreCase).Match(m_Query).Index;
                     StringBuilder sb = new StringBuilder(", ");
                     string pk;
                     foreach (TypedPair<string, Type> tp in PrimaryKeys)
@@ -275,7 +275,7 @@ namespace BoardDBConnection
             List<TypedPair<string, Type>> PKs = new List<TypedPair<string, Type>>();
 
             string query = m_Query.ToUpper();
-            int fromIndex = query.IndexOf("FROM");
+            int fromIndex = new Regex("\\s{1,}FROM\\s{1,}", RegexOptions.IgnoreCase).Match(m_Query).Index;
             adp.SelectCommand.CommandText = "SELECT * " + m_Query.Substring(fromIndex, m_Query.Length - fromIndex);
             var keySet = new DataSet();
             adp.FillSchema(keySet, SchemaType.Source, tableName);
