@@ -14,7 +14,7 @@ namespace BoardSharedStructures.REST
     public sealed class RESTQuery : BoardConnectorQuery
     {
         [DataMember]
-        [XmlAttribute]
+        [XmlElement]
         public override BoardConnectorConnection Connection { get; set; }
 
         [XmlAttribute]
