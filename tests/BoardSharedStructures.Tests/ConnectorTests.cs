@@ -187,7 +187,8 @@ namespace BoardSharedStructures.Tests
             var soql = new SalesforceQuery(null, "q", "SELECT Id FROM Account LIMIT 5");
             soql.StatementForDataReader();
             Assert.Equal("SELECT Id FROM Account ", soql.Statement);
-            Assert.Equal("ACCOUNT ", soql.Statement.FindTableName());
+            Assert.Equal("ACCOUNT", soql.Statement.FindTableName());
+            Assert.Equal("ACCOUNT", "SELECT Id FROM Account WHERE Name = 'x'".FindTableName());
         }
     }
 }

@@ -21,7 +21,8 @@ namespace BoardSharedStructures.Salesforce
         public static string FindTableName(this string str)
         {
             str = str.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
-            return (str.Length <= str.IndexOf("FROM ") + 5 ? string.Empty : str.Substring(str.IndexOf("FROM ") + 5));
+            var index = str.IndexOf("FROM ");
+            return (index < 0 || str.Length <= index + 5 ? string.Empty : str.Substring(index + 5).Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? string.Empty);
         }
 
         /// <summary>
