@@ -45,6 +45,10 @@ namespace BoardSharedStructures.Yahoo
         [DataMember]
         public override string LastRun { get; set; }
 
+        public YahooQuery()
+        {
+        }
+
         public YahooQuery(BoardConnectorConnection connection, string name, string statement)
         {
             this.Connection = connection;
