@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.IO;
+using System.Xml;
 using System.Runtime.Serialization;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -29,7 +31,7 @@ namespace BoardSharedStructures
                 if (BoardContext.Current.CurrentCapsule == null)
                     return null;
 
-                if (!string.IsNullOrEmpty(this._iconString))
+                if (!string.IsNullOrEmpty(this._iconString) && IsSafeIconMarkup(this._iconString))
                 {
                     try
                     {
@@ -91,5 +93,61 @@ namespace BoardSharedStructures
         public abstract string DefaultIcon { get; }
 
         public abstract bool IsValid();
+
+        private const string PresentationNs = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
+        private const string XamlNs = "http://schemas.microsoft.com/winfx/2006/xaml";
+        private const string XmlnsNs = "http://www.w3.org/2000/xmlns/";
+        private const string XmlNs = "http://www.w3.org/XML/1998/namespace";
+
+        private static readonly string[] AllowedIconElements =
+        {
+            "ImageBrush", "BitmapImage", "TransformGroup", "TransformCollection", "MatrixTransform",
+            "ScaleTransform", "TranslateTransform", "RotateTransform", "SkewTransform"
+        };
+
+        private static bool IsSafeIconMarkup(string markup)
+        {
+            try
+            {
+                var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+                using (var reader = XmlReader.Create(new StringReader(markup), settings))
+                {
+                    while (reader.Read())
+                    {
+                        if (reader.NodeType != XmlNodeType.Element)
+                            continue;
+                        if (reader.NamespaceURI != PresentationNs)
+                            return false;
+                        string name = reader.LocalName;
+                        int dot = name.IndexOf('.');
+                        if (dot >= 0)
+                            name = name.Substring(0, dot);
+                        if (Array.IndexOf(AllowedIconElements, name) < 0)
+                            return false;
+                        while (reader.MoveToNextAttribute())
+                        {
+                            string ns = reader.NamespaceURI;
+                            string value = reader.Value;
+                            if (ns == XmlnsNs)
+                            {
+                                if (value != PresentationNs && value != XamlNs)
+                                    return false;
+                                continue;
+                            }
+                            if (ns.Length != 0 && ns != PresentationNs && ns != XamlNs && ns != XmlNs)
+                                return false;
+                            if (value.StartsWith("{") && !value.StartsWith("{}") && value != "{x:Null}")
+                                return false;
+                        }
+                        reader.MoveToElement();
+                    }
+                }
+                return true;
+            }
+            catch (XmlException)
+            {
+                return false;
+            }
+        }
     }
 }
