@@ -66,7 +66,7 @@ namespace BoardSharedStructures
             for(int i = startFolder.Folders.Count()-1; i >=0; i--)
             {
                 var container = startFolder.Folders[i];
-                if(container != null && new Guid(container.ID) == IDscreen)
+                if(container != null && container.ID != null && new Guid(container.ID) == IDscreen)
                 {
                     if (container.Parent != null)
                         container.Parent.RemoveContainer(container);
