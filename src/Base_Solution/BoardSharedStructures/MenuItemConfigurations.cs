@@ -119,7 +119,7 @@ namespace BoardSharedStructures
         {
             get
             {
-                return mForeground ?? (mForeground = SerializedForeground != null
+                return mForeground ?? (mForeground = SerializedForeground != null && SlidingMenuConfigurations.IsMediaOnlyXaml(SerializedForeground)
                          ? (Brush)XamlReader.Parse(SerializedForeground)
                          : Brushes.Black); 
             }
@@ -153,7 +153,7 @@ namespace BoardSharedStructures
         {
             get
             {
-                return mBackground ?? (mBackground = SerializedBackground != null
+                return mBackground ?? (mBackground = SerializedBackground != null && SlidingMenuConfigurations.IsMediaOnlyXaml(SerializedBackground)
                          ? (Brush) XamlReader.Parse(SerializedBackground)
                          : DefaultBackground);
             }

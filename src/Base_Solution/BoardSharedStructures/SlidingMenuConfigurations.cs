@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.IO;
+using System.Xml;
 using System.Runtime.Serialization;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -62,7 +64,7 @@ namespace BoardSharedStructures
         {
             get
             {
-                return _background ?? (_background = SerializedBackground != null
+                return _background ?? (_background = SerializedBackground != null && IsMediaOnlyXaml(SerializedBackground)
                     ? (Brush)XamlReader.Parse(SerializedBackground)
                     : Brushes.White);
             }
@@ -75,6 +77,33 @@ namespace BoardSharedStructures
                 _background = value;
                 NotifyPropertyChanged("Background");
             }
+        }
+
+        internal static bool IsMediaOnlyXaml(string xaml)
+        {
+            var assembly = typeof(Brush).Assembly;
+            var definitions = assembly.GetCustomAttributes(typeof(XmlnsDefinitionAttribute), false);
+            using (var reader = XmlReader.Create(new StringReader(xaml)))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType != XmlNodeType.Element) continue;
+                    var mapped = false;
+                    foreach (XmlnsDefinitionAttribute definition in definitions)
+                    {
+                        if (definition.XmlNamespace == reader.NamespaceURI && definition.ClrNamespace == "System.Windows.Media")
+                            mapped = true;
+                    }
+                    var typeName = reader.LocalName.Split('.')[0];
+                    if (!mapped || assembly.GetType("System.Windows.Media." + typeName) == null) return false;
+                    while (reader.MoveToNextAttribute())
+                    {
+                        if (reader.Value.TrimStart().StartsWith("{") || (reader.NamespaceURI.Length != 0 && reader.NamespaceURI != "http://www.w3.org/2000/xmlns/")) return false;
+                    }
+                    reader.MoveToElement();
+                }
+            }
+            return true;
         }
 
         [DataMember]
