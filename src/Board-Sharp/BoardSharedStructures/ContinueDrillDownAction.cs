@@ -22,7 +22,7 @@ namespace BoardSharedStructures
         
         public ContinueDrillDownAction(int entity, Layout optionalLayout)
 		{
-            m_OptionalLayout = optionalLayout;
+            OptionalLayout = optionalLayout;
 			m_Entity=entity;
 		}
 
