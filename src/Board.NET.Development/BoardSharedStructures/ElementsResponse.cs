@@ -25,7 +25,7 @@ namespace BoardSharedStructures
 
 		public ElementsResponse GetCopy()
 		{
-			ElementsResponse elementsCopy = new ElementsResponse() { m_Total = this.m_Total };
+			ElementsResponse elementsCopy = new ElementsResponse() { m_Total = this.m_Total, m_ArrayPosition = this.m_ArrayPosition };
 
 
 			if (this.m_Elements != null)
