@@ -12,14 +12,16 @@ namespace BoardSharedStructures
   [XmlRoot(Namespace = "http://jalmenia.com/Schemas/")]
   public sealed class LayoutResponseEventArgs : EventArgs
   {
+    [DataMember(Name = "Response")]
     private readonly LayoutResponse m_Response;
+    [DataMember(Name = "ControlId")]
     private readonly Guid m_ControlId;
+    [DataMember(Name = "ErrorMessage")]
     private readonly string m_ErrorMessage;
 
     /// <summary>
     /// Value indicating what is the error message..
     /// </summary>
-    [DataMember]
     [XmlAttribute]
     public string ErrorMessage
     {
@@ -32,7 +34,6 @@ namespace BoardSharedStructures
     /// <summary>
     /// The layout response.
     /// </summary>
-    [DataMember]
     [XmlAttribute]
     public LayoutResponse Response
     {
@@ -45,7 +46,6 @@ namespace BoardSharedStructures
     /// <summary>
     /// Value indicating id of the control.
     /// </summary>
-    [DataMember]
     [XmlAttribute]
     public Guid ControlId
     {
