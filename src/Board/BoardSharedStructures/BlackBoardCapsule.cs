@@ -21,6 +21,7 @@ namespace BoardSharedStructures
 	    private GenericSerializableHashtable<Guid, SerializableLayoutAndFilters> mLayoutsDictionary;
 	    private Collection<CartItemModel> mCartItems;
 
+        [DataMember]
         public Collection<CartItemModel> CartItems
         {
             get { return mCartItems; }
@@ -32,6 +33,7 @@ namespace BoardSharedStructures
             }
         }
 
+	    [DataMember]
 	    public GenericSerializableHashtable<Guid, SerializableLayoutAndFilters> LayoutsDictionary
         {
             get { return mLayoutsDictionary ?? (mLayoutsDictionary = new GenericSerializableHashtable<Guid, SerializableLayoutAndFilters>()); }
