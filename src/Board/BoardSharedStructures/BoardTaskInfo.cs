@@ -177,6 +177,7 @@ namespace BoardSharedStructures
         {
             TaskGuid = taskGuid;
             IsStopRequested = false;
+            StartTime = DateTime.Now;
         }
 
         public BoardTaskInfo(Guid taskGuid, string taskDescription) : this(taskGuid)
