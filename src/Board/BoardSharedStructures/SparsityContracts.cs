@@ -98,6 +98,7 @@ namespace BoardSharedStructures
                 string densityPercent = Math.Round(m_densityPercent, 2).ToString();
                 return densityPercent;
             }
+            private set { }
         }
 
         /// <summary>
@@ -155,6 +156,10 @@ namespace BoardSharedStructures
             }
         }
 
+        public Sparsity()
+        {
+        }
+
         public Sparsity(string name, string description, SparseModeEnum sparsityType, int maxItemNr, int itemNr, double densityPercent)
         {
             this.Name = name;
@@ -193,6 +198,10 @@ namespace BoardSharedStructures
         {
             get { return m_description; }
             set { m_description = value; }
+        }
+
+        public SparsityDetail()
+        {
         }
 
         public SparsityDetail(string code, string description)
