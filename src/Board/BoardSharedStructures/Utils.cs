@@ -110,16 +110,18 @@ namespace BoardUtilities
 		        {
 		            line = line.Substring(1);
 		            int index = line.IndexOf("\"");
-		            while (line.IndexOf("\"", index) == line.IndexOf("\"\"", index))
+		            while (line.IndexOf("\"", index) != -1 && line.IndexOf("\"", index) == line.IndexOf("\"\"", index))
 		            {
 		                index = line.IndexOf("\"\"", index) + 2;
 		            }
 		            index = line.IndexOf("\"", index);
+		            if (index == -1) index = line.Length;
 		            AddString(strings, line.Substring(0, index).Replace("\"\"", "\""));
 		            line = line.Substring(Math.Min(index + 2, line.Length));
 		        }
 		        else
 		        {
+		            if (line.IndexOf(delimeter) == -1 && line.Length > 0) break;
 		            strings.Add(line.Substring(0, Math.Max(line.IndexOf(delimeter), 0)).Replace("\"\"", "\""));
 		            line = line.Substring(line.IndexOf(delimeter) + 1);
 		        }
@@ -200,7 +202,7 @@ namespace BoardUtilities
 		public static bool IsExeFile(string path)
 		{
 			var data = new byte[2];
-			using (FileStream file = File.Open(path, FileMode.Open))
+			using (FileStream file = File.Open(path, FileMode.Open, FileAccess.Read))
 				file.Read(data, 0, 2);
 			return Encoding.UTF8.GetString(data) == "MZ";
 		}
@@ -739,7 +741,7 @@ namespace BoardUtilities
 
 				if (element is IBoardBaseContainerControl)
 				{
-					GetAllChildrenFromContainer(list, (IBoardBaseContainerControl)element, false);
+					GetAllContainersFromContainer(list, (IBoardBaseContainerControl)element);
 					list.Add(element);
 				}
 			}
