@@ -109,6 +109,8 @@ namespace BoardBaseClasses {
 
             foreach(PropertyInfo finfo in GetType().GetProperties()) {
                 if(finfo.PropertyType.IsSubclassOf(typeof(BoardBindableClass))) {
+                    if(finfo.GetValue(this, null) == null)
+                        continue;
                     if(action == EventAction.Attach) {
                         if(!((BoardBindableClass)finfo.GetValue(this, null)).IsTrackingStarted) {
                             ((BoardBindableClass)finfo.GetValue(this, null)).StartTracking();
@@ -200,7 +202,8 @@ namespace BoardBaseClasses {
 
         void BoardBindableClass_PropertyChanged(object sender, PropertyChangedEventArgs e) {
             m_ischanged = true;
-            object o = GetType().GetProperty(e.PropertyName).GetValue(this, null);
+            PropertyInfo pinfo = string.IsNullOrEmpty(e.PropertyName) ? null : GetType().GetProperty(e.PropertyName);
+            object o = pinfo == null ? null : pinfo.GetValue(this, null);
             if(m_isTrackingStarted) {
                 if(o is BoardBindableClass) {
                     BoardBindableClass bbc = (BoardBindableClass)o;
