@@ -21,7 +21,7 @@ namespace BoardBaseClasses {
 
         private List<BoardSharedStructures.LayoutEntityByPage> m_EntitiesByPage;
         [DataMember]
-        [XmlAttribute]
+        [XmlArray]
         public List<BoardSharedStructures.LayoutEntityByPage> EntitiesByPage {
             get { return m_EntitiesByPage ?? (m_EntitiesByPage = new List<BoardSharedStructures.LayoutEntityByPage>()); }
             set { m_EntitiesByPage = value; }
