@@ -1460,7 +1460,7 @@ namespace BoardCapsuleManager
 
             targetPath = targetPath.ToUpper();
 
-            string parentPath = Path.GetDirectoryName(fullPath ? targetPath : targetPath.Replace(CAPSULE_DIR, "\\"));
+            string parentPath = Path.GetDirectoryName(fullPath ? targetPath : targetPath.Replace(CAPSULE_DIR.ToUpper(), "\\"));
             if (string.IsNullOrEmpty(parentPath))
                 parentPath = "\\";
 
@@ -1655,7 +1655,10 @@ namespace BoardCapsuleManager
                     }   
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                throw PackServerException(Localize.Me("Cannot Rename Databases"), ex);
+            }
         }
 
         static Exception PackServerException(string desiredMessage, Exception ex)
