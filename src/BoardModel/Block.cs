@@ -343,6 +343,7 @@ namespace BoardSharedStructures
             set
             {
                 _cubeName = value;
+                _cube = null;
                 NotifyPropertyChanged("Name");
                 NotifyPropertyChanged("Cube");
                 NotifyPropertyChanged("CubeName");
@@ -519,6 +520,7 @@ namespace BoardSharedStructures
             get
             {
                 DataDictionary dict = DDictionary;
+                if (dict == null) return string.Empty;
                 foreach (int key in dict.RulesList.Keys)
                     if (key == RuleIdx) return dict.RulesList[key];
                 return string.Empty;
