@@ -165,10 +165,15 @@ namespace BoardUtilities
 
         #region IXmlSerializable Specific Methods
 
+        private static readonly Lazy<XmlSerializer> s_keySerializer =
+            new Lazy<XmlSerializer>(() => new XmlSerializer(typeof(int), new XmlRootAttribute("Key")));
+        private static readonly Lazy<XmlSerializer> s_valueSerializer =
+            new Lazy<XmlSerializer>(() => new XmlSerializer(typeof(T), new XmlRootAttribute("Value")));
+
         public void WriteXml(XmlWriter writer)
         {
-            var keySerializer = new XmlSerializer(typeof(int), new XmlRootAttribute("Key"));
-            var valueSerializer = new XmlSerializer(typeof(T), new XmlRootAttribute("Value"));
+            var keySerializer = s_keySerializer.Value;
+            var valueSerializer = s_valueSerializer.Value;
 
             for (int i = 0; i < Count; i++) {
                 writer.WriteStartElement("Item", "");
@@ -180,8 +185,8 @@ namespace BoardUtilities
 
         public void ReadXml(XmlReader reader)
         {
-            var keySerializer = new XmlSerializer(typeof(int), new XmlRootAttribute("Key"));
-            var valueSerializer = new XmlSerializer(typeof(T), new XmlRootAttribute("Value"));
+            var keySerializer = s_keySerializer.Value;
+            var valueSerializer = s_valueSerializer.Value;
 
             if (reader.IsEmptyElement) {
                 reader.Skip();
