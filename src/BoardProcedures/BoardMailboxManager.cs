@@ -83,7 +83,7 @@ namespace BoardSharedStructures
             {
                 MailboxHashtable mailbox = GetMailbox(username);
                 bool changed = CheckCheckpointedProcedures(username);
-                changed = changed || CheckFrozenProcedures(mailbox, username);
+                changed = CheckFrozenProcedures(mailbox, username) || changed;
                 if (changed)
                 {
                     try
@@ -194,7 +194,9 @@ namespace BoardSharedStructures
                     }
                 }
                 catch
-                { }
+                {
+                    throw;
+                }
                 return new MailboxHashtable();
             });
         }
