@@ -213,12 +213,33 @@ namespace BoardUtilities.WcfExceptionManagement {
                 // Read detail object.
                 var serializer =
                   new System.Runtime.Serialization.NetDataContractSerializer();
+                serializer.Binder = new FaultDetailBinder();
                 try {
                     return serializer.ReadObject(reader);
                 } catch (System.IO.FileNotFoundException)
                 {
                     return null;
                 }
+            }
+        }
+
+        private sealed class FaultDetailBinder : System.Runtime.Serialization.SerializationBinder {
+            public override Type BindToType(string assemblyName, string typeName) {
+                // "0" stands for mscorlib in the serializer's shared-type format.
+                var type = assemblyName == "0" ? typeof(object).Assembly.GetType(typeName, true) : Type.GetType(typeName + ", " + assemblyName, true);
+                if (IsAllowed(type)) {
+                    return type;
+                }
+                throw new System.Runtime.Serialization.SerializationException("Type not allowed in fault detail: " + type.FullName);
+            }
+
+            private static bool IsAllowed(Type type) {
+                if (type.IsArray) {
+                    return IsAllowed(type.GetElementType());
+                }
+                return typeof(Exception).IsAssignableFrom(type) || type.IsPrimitive || type.IsEnum ||
+                    type == typeof(string) || type == typeof(DateTime) || type == typeof(decimal) || type == typeof(Guid) ||
+                    type.FullName.StartsWith("System.Collections.ListDictionaryInternal");
             }
         }
 
