@@ -541,12 +541,14 @@ namespace BoardUtilities
 
 		public static Screen DeserializeScreenFromDisk(string path)
 		{
-			var f = File.OpenText(path);
-			XmlTextReader reader = new XmlTextReader(f);
-			reader.XmlResolver = null;
-			var screen = XamlReader.Load(reader) as Screen;
-			screen.FileName = path;
-			return screen;
+			using (var f = File.OpenText(path))
+			{
+				XmlTextReader reader = new XmlTextReader(f);
+				reader.XmlResolver = null;
+				var screen = XamlReader.Load(reader) as Screen;
+				screen.FileName = path;
+				return screen;
+			}
 		}
 
 		public static Screen DeserializeScreenFromStream(Stream stream)
