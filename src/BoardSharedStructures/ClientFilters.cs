@@ -650,10 +650,10 @@ namespace BoardSharedStructures
                 if (usersel.Second == null) continue;
                 var dd = BoardContext.Current.GetDataDictionary(usersel.First);
 
-                List<UserSelection> toRemove = null;
-                foreach (UserSelection currentSelection in usersel.Second)
+                List<UserSelection> toRemove = new List<UserSelection>();
+                for (int i = 1; i < usersel.Second.Count; i++)
                 {
-                    toRemove = DynamicSelectionShouldBeRemoved(usersel.Second, currentSelection.EntityIdx, dd);
+                    toRemove.AddRange(DynamicSelectionShouldBeRemoved(usersel.Second.GetRange(0, i), usersel.Second[i].EntityIdx, dd));
                 }
 
                 if (toRemove != null)
