@@ -15,7 +15,7 @@ namespace BoardSharedStructures {
     {
         private List<Element> m_Elements;
         [DataMember]
-        [XmlAttribute]
+        [XmlArray]
         public List<Element> Elements
         {
             get { return this.m_Elements; }
