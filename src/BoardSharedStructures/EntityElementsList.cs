@@ -27,37 +27,37 @@ namespace BoardSharedStructures
 		public BoardSharedStructures.Entity Entity
 		{
 			get { return m_entity; }
-			set { m_entity = value; NotifyPropertyChanged("Entity"); NotifyPropertyChanged("Elements"); }
+			set { m_entity = value; m_elements = null; NotifyPropertyChanged("Entity"); NotifyPropertyChanged("Elements"); }
 		}
 
 		public String DBName
 		{
 			get { return m_DBName; }
-			set { m_DBName = value; NotifyPropertyChanged("DBName"); NotifyPropertyChanged("Elements"); NotifyPropertyChanged("Entity"); }
+			set { m_DBName = value; m_elements = null; NotifyPropertyChanged("DBName"); NotifyPropertyChanged("Elements"); NotifyPropertyChanged("Entity"); }
 		}
 
 		public String Filter
 		{
 			get { return m_filter; }
-			set { m_filter = value; NotifyPropertyChanged("Filter"); NotifyPropertyChanged("Elements");}
+			set { m_filter = value; m_elements = null; NotifyPropertyChanged("Filter"); NotifyPropertyChanged("Elements");}
 		}
 
 		public BoardUtilities.SearchOption SearchOption
 		{
 			get { return m_searchOption; }
-			set { m_searchOption = value; NotifyPropertyChanged("SearchOption"); NotifyPropertyChanged("Elements"); }
+			set { m_searchOption = value; m_elements = null; NotifyPropertyChanged("SearchOption"); NotifyPropertyChanged("Elements"); }
 		}
 
 		public ClientFilters ClientFilters
 		{
 			get { return m_clientFilters; }
-			set { m_clientFilters = value; NotifyPropertyChanged("ClientFilters"); NotifyPropertyChanged("Elements"); }
+			set { m_clientFilters = value; m_elements = null; NotifyPropertyChanged("ClientFilters"); NotifyPropertyChanged("Elements"); }
 		}
 
 		public Int32 MaxNonCachedElements
 		{
 			get { return m_MaxNonCachedElements; }
-			set { m_MaxNonCachedElements = value; NotifyPropertyChanged("MaxNonCachedElements"); NotifyPropertyChanged("Elements"); }
+			set { m_MaxNonCachedElements = value; m_elements = null; NotifyPropertyChanged("MaxNonCachedElements"); NotifyPropertyChanged("Elements"); }
 		}
 
 		public List<Element> Elements
