@@ -16,7 +16,10 @@ namespace BoardSharedStructures.GoogleBigQuery
                 statement = statement.Substring(0, limitIndex);
             }
             int fromIndex = statement.IndexOf("FROM");
-            statementToReturn = statement.Substring(0, fromIndex + 5) + "[" + projectId + ":" + datasetId + "." + statement.Substring(fromIndex + 5) + "]";
+            int tableEnd = statement.IndexOfAny(new[] { ' ', '\t', '\r', '\n' }, fromIndex + 5);
+            if (tableEnd < 0)
+                tableEnd = statement.Length;
+            statementToReturn = statement.Substring(0, fromIndex + 5) + "[" + projectId + ":" + datasetId + "." + statement.Substring(fromIndex + 5, tableEnd - (fromIndex + 5)) + "]" + statement.Substring(tableEnd);
             if (limitIndex > 0)
                 statementToReturn += limitPart;
             return statementToReturn;
