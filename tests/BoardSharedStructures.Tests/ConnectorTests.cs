@@ -181,8 +181,11 @@ namespace BoardSharedStructures.Tests
 
             var odata = new ODataQuery(null, "q", "Products?$filter=Price gt 5&$top=20");
             odata.StatementForDataReader();
-            Assert.Equal("Products?$filter=Price gt 5&", odata.Statement);
+            Assert.Equal("Products?$filter=Price gt 5", odata.Statement);
             Assert.Equal("Products", ODataUtils.GetTableName(odata.Statement));
+            odata = new ODataQuery(null, "q", "Products?$top=20&$select=Name");
+            odata.StatementForDataReader();
+            Assert.Equal("Products?$select=Name", odata.Statement);
 
             var soql = new SalesforceQuery(null, "q", "SELECT Id FROM Account LIMIT 5");
             soql.StatementForDataReader();

@@ -102,7 +102,13 @@ namespace BoardSharedStructures.Odata
 
             int indOfLimit = Statement.LastIndexOf("$top=");
             if (indOfLimit > 0)
-                Statement = Statement.Substring(0, indOfLimit);
+            {
+                int indOfNext = Statement.IndexOf('&', indOfLimit);
+                if (indOfNext >= 0)
+                    Statement = Statement.Remove(indOfLimit, indOfNext - indOfLimit + 1);
+                else
+                    Statement = Statement.Substring(0, indOfLimit).TrimEnd('&', '?');
+            }
         }
     }
 }
