@@ -83,6 +83,9 @@ namespace BoardSharedStructures.Security
             //    use this to initiate authentication and, if successful, to 
             //    retrieve the given user group memberships.
             //-------------------------------------------------------------------
+            if (string.IsNullOrEmpty(logonPassword))
+                throw new BoardSecurityException(BoardErrorCodes.CannotAuthenticate);
+
             DirectoryEntry entry = null;            
             try
             {
