@@ -100,6 +100,8 @@ namespace BoardSharedStructures.Tests
             Assert.Equal(new[] { "Sales", "Room" }, cart.Select(c => c.Name));
             Assert.True(cart[0].IsContainer);
             Assert.Equal(new[] { first, second }, cart[0].Children.Select(c => c.ID));
+            CartItemModel.getNewItem(cart, "Sale", "Units");
+            Assert.Equal(new[] { first, second }, cart.Single(c => c.Name == "Sales").Children.Select(c => c.ID));
 
             var properties = new Dictionary<string, CapsuleUserPropertiesShared> { { @"Sales\A.cpsx", new CapsuleUserPropertiesShared { IsPinned = true, Rating = 4 } } };
             SerializationHelper.SerializeToBinaryFile(properties, _root + "A");

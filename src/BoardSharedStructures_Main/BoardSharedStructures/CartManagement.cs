@@ -31,7 +31,7 @@ namespace BoardSharedStructures
         #region Methods
         static public Guid getNewItem(Collection<CartItemModel> pChildren, string pDBName, string pItemName)
         {
-            var lContainer = pChildren.Where(p => p.Name.Contains(pDBName)).FirstOrDefault();
+            var lContainer = pChildren.Where(p => p.Name == pDBName).FirstOrDefault();
             Guid lItemID = Guid.NewGuid();
             var lItem = new CartItemModel() { ID = lItemID, Name = pItemName };
             if (lContainer != null)
