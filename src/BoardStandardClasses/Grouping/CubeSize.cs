@@ -13,11 +13,13 @@ namespace BoardSharedStructures
         /// <summary>
         /// Dimensione del cubo in byte
         /// </summary>
+        [DataMember]
         public Int64 Size { get; set; }
 
         /// <summary>
         /// Dimensione del cubo in byte in formato leggibile
         /// </summary>
+        [DataMember]
         public String FormattedSize { get; set; }
     }
 }
