@@ -49,6 +49,9 @@ namespace BoardSharedStructures.Tests
             var tree = EntityTree.GetTree(new[] { product }, (e, children) => new EntityTreeBaseItem { Entity = e, Children = children });
             Assert.Equal(brand, tree.Single().Children.Single().Entity);
             Assert.Equal(division, tree.Single().Children.Single().Children.Single().Entity);
+            Entity item = E(15, "Item", 3, 0), twin = E(16, "Twin", 3, 0);
+            twin.LessAggregate.Add(item);
+            Assert.Null(EntityTree.GetTree(new[] { item }, (e, children) => new EntityTreeBaseItem { Entity = e, Children = children }).Single().Children);
 
             var list = new List<Entity> { product, division, month };
             list.Sort(new EntityGroupsOrderComparator(new List<int> { 13, 11 }));

@@ -47,7 +47,7 @@ namespace BoardSharedStructures
         private static IList<IEntityTreeItem> BuildChildEntitiesTree(IEnumerable<Entity> moreAggregate, int level, Func<Entity, IList<IEntityTreeItem>, IEntityTreeItem> CreateTreeItemFunc)
         {
 						List<IEntityTreeItem> children = new List<IEntityTreeItem>();
-						foreach (Entity ent in moreAggregate.Where(b => b.Level == moreAggregate.Where(c => c.Level > level).Min(a => a.Level)))
+						foreach (Entity ent in moreAggregate.Where(b => b.Level == moreAggregate.Where(c => c.Level > level).Min(a => (int?)a.Level)))
 						{
 										IList<IEntityTreeItem> children1 = BuildChildEntitiesTree(ent.MoreAggregate, level + 1, CreateTreeItemFunc);
 										IEntityTreeItem child = CreateTreeItemFunc(ent, children1.Count > 0 ? children1 : null);
