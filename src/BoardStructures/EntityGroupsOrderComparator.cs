@@ -28,8 +28,9 @@ namespace BoardSharedStructures
             int yIdx = m_IdxList.IndexOf(y.Idx);
             if (xIdx > yIdx)
                 return +1;
-            else
+            else if (xIdx < yIdx)
                 return -1;
+            return 0;
         }
     }
 }
