@@ -32,10 +32,10 @@ namespace BoardSharedStructures
 
         [XmlAttribute]
         [DataMember]
-        public string Reason { get { return m_reason; } }
+        public string Reason { get { return m_reason; } private set { m_reason = value; } }
 
         [DataMember]
-        public LayoutStatus Status { get { return m_status; } }
+        public LayoutStatus Status { get { return m_status; } private set { m_status = value; } }
 
         public LayoutStatus Level { get { return m_status; } set { m_status = value; } }
 
