@@ -181,6 +181,7 @@ namespace BoardUtilities
 				Stopwatch sw = new Stopwatch();
 				while (true)
 				{
+					sw.Reset();
 					sw.Start();
 					for (int i = 0; i < cycles; i++)
 					{
@@ -199,7 +200,7 @@ namespace BoardUtilities
 					return 0d;
 
 				// the final calculation
-				return FFT.num_flops(N) * cycles / sw.Elapsed.Seconds * 1.0e-6;
+				return FFT.num_flops(N) * cycles / sw.Elapsed.TotalSeconds * 1.0e-6;
 			}
 
 			static double CalculateMonteCarlo(double mintime)
@@ -210,6 +211,7 @@ namespace BoardUtilities
 				int count = 1;
 				while (true)
 				{
+					sw.Reset();
 					sw.Start();
 					MonteCarlo.integrate(count);
 					sw.Stop();
@@ -219,7 +221,7 @@ namespace BoardUtilities
 				}
 
 				// the final calculation
-				return MonteCarlo.num_flops(count) / sw.Elapsed.Seconds * 1.0e-6;
+				return MonteCarlo.num_flops(count) / sw.Elapsed.TotalSeconds * 1.0e-6;
 			}
 
 			static class MonteCarlo
