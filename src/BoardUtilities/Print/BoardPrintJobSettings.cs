@@ -53,12 +53,12 @@ namespace BoardUtilities
         {
             if (screen != null )
             {
-                if (screen.IsPortraitDocument)
+                if (screen.IsPortraitDocument && !screen.IsLandscapeDocument)
                 {
                     return false;
                 }
 
-                if (screen.IsLandscapeDocument)
+                if (screen.IsLandscapeDocument && !screen.IsPortraitDocument)
                 {
                 return true; // landscape will take precedence.
                 }
