@@ -28,7 +28,7 @@ namespace BoardUtilities
         }
 
         [DataMember()]
-        [XmlAttribute]
+        [XmlElement]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public DateTime? First
         {
@@ -38,7 +38,7 @@ namespace BoardUtilities
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [DataMember()]
-        [XmlAttribute]
+        [XmlElement]
         public DateTime? Last
         {
             get { return m_Last; }
