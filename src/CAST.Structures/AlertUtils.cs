@@ -123,7 +123,7 @@ namespace BoardSharedStructures
 
             if (block.FirstAlert == removeMe)
             {
-                block.FirstAlert = block.FirstAlert.ValueWrapper.BrushWrapper;
+                block.FirstAlert = block.FirstAlert.ValueWrapper == null ? null : block.FirstAlert.ValueWrapper.BrushWrapper;
                 return;
             }
 
