@@ -369,8 +369,8 @@ namespace BoardSharedStructures
 
         public bool IsLTVGValueOrTotal()
         {
-            return (RowAttribute == null || RowAttribute.LTVGtype != LTVGenum.Label
-                || ColumnAttribute == null || ColumnAttribute.LTVGtype == LTVGenum.Label);
+            return ((RowAttribute == null || RowAttribute.LTVGtype != LTVGenum.Label)
+                && (ColumnAttribute == null || ColumnAttribute.LTVGtype != LTVGenum.Label));
         }
     }
 
