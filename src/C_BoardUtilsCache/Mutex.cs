@@ -136,6 +136,7 @@ namespace BoardUtilities
                         string.Format( Localize.Me( "ReleaseMutex failed: {0}" ), 
                             Marshal.GetLastWin32Error() ) ) );
                 }
+                ApiHelper.CloseHandle( new IntPtr( mMutex ) );
                 mMutex = 0;
             }
         }
