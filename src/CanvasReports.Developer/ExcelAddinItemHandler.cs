@@ -178,22 +178,22 @@ namespace BoardSharedStructures
             }
         }
 
-        private Task<GenericSerializableHashtable<int, RowFormat>> GetFormatterAsync(ExcelLayoutContext context)
+        private async Task<GenericSerializableHashtable<int, RowFormat>> GetFormatterAsync(ExcelLayoutContext context)
         {
             string formatter = ExcelSharedUtilities.GetFormatterFromLayout(context.SpreadMetaData.Layout.Layout, dbName => _dataDictionaryRepository.GetDataDictionary(dbName));
             if (string.IsNullOrEmpty(formatter))
             {
-                return Task.FromResult<GenericSerializableHashtable<int, RowFormat>>(null);
+                return null;
             }
             try
             {
-                return _dataRetriever.EntityRowsFormatLoadAsync(context.SpreadMetaData.Layout.Layout.CoreLayout.DatabaseName,
+                return await _dataRetriever.EntityRowsFormatLoadAsync(context.SpreadMetaData.Layout.Layout.CoreLayout.DatabaseName,
                                                                  context.SpreadMetaData.Layout.Layout.CoreLayout.ByRowIdx.Last(), formatter);
 
             }
             catch (Exception)
             {
-                return Task.FromResult<GenericSerializableHashtable<int, RowFormat>>(null);
+                return null;
             }
         }
 
