@@ -23,7 +23,7 @@ namespace Board.Reporting.Excel
             {
                 var rangeSheetIndex = pair.Key + 1;
                 var item = pair.Value;
-                var title = !string.IsNullOrEmpty(item.Layout.CoreLayout.Title) && !workbook.Worksheets.Any(w => w.Name == pair.Value.Layout.CoreLayout.Title) ? pair.Value.Layout.CoreLayout.Title : "Layout " + rangeSheetIndex;
+                var title = !string.IsNullOrEmpty(item.Layout.CoreLayout.Title) && !workbook.Worksheets.Where((w, i) => i + 1 != rangeSheetIndex).Any(w => w.Name == pair.Value.Layout.CoreLayout.Title) ? pair.Value.Layout.CoreLayout.Title : "Layout " + rangeSheetIndex;
                 if (title.Length > 31)
                     title = title.Substring(0, 31);
                 workbook.Worksheets.AddOrUpdate(rangeSheetIndex, title);
