@@ -417,6 +417,7 @@ namespace BoardSharedStructures
         List<Guid> _customSeriesAttributesBlockIds;
         [BoardSharedStructures.Json.JsonServerSerialize]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [XmlIgnore]
         // List of blocks to use as custom serieas attributes
         public List<Guid> CustomSeriesAttributesBlockIds
         {
