@@ -61,7 +61,12 @@ namespace BoardSharedStructures
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            if (string.IsNullOrEmpty(_path))
+            {
+                return base.GetHashCode();
+            }
+
+            return FileName.GetHashCode();
         }
 
 
