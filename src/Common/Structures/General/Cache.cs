@@ -82,11 +82,14 @@ namespace BoardSharedStructures
 
         public K GetFirstKey()
         {
-            if (m_Dictionary.Count > 0)
+            lock (myLock)
             {
-                foreach (K key in m_Dictionary.Keys)
+                if (m_Dictionary.Count > 0)
                 {
-                    return key;
+                    foreach (K key in m_Dictionary.Keys)
+                    {
+                        return key;
+                    }
                 }
             }
 
@@ -97,14 +100,20 @@ namespace BoardSharedStructures
         {
             get
             {
-                return m_Dictionary.Keys;
+                lock (myLock)
+                {
+                    return new List<K>(m_Dictionary.Keys);
+                }
             }
         }
 
         public ICollection<T> Values {
             get
             {
-                return m_Dictionary.Values;
+                lock (myLock)
+                {
+                    return new List<T>(m_Dictionary.Values);
+                }
             }
         }
 
