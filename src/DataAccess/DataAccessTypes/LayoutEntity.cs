@@ -33,7 +33,7 @@ namespace BoardSharedStructures
 
          public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_EntityIdx.GetHashCode() ^ m_Group.GetHashCode();
         }
 
         public override bool Equals(object obj)
