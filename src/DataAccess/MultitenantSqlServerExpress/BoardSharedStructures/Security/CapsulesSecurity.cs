@@ -197,7 +197,7 @@ namespace BoardSharedStructures.Security
             }
             else if (profile.AllowCapsulesFolders == CapsulesAccessMode.DenyAccessToListedSubFolders)
             {
-                while (!string.IsNullOrEmpty(folder) && Directory.Exists(folder))
+                while (!string.IsNullOrEmpty(folder))
                 {
                     if (IsCapsulesRoot(folder)) //if we are at root of folders, no match, do not throw
                     {
