@@ -28,6 +28,7 @@ namespace BoardSharedStructures.Tests
             var screen = "<Screen><Layout Database=\"Sales\" Cube=\"Sales Amount\" /><Layout Database=\"Sales2\" /></Screen>";
             var renamed = RenameDatabasesUtilities.RenameScreenDatabases(screen, new List<RenameDatabaseName> { new RenameDatabaseName("Sales", "Budget") });
             Assert.Equal("<Screen><Layout Database=\"Budget\" Cube=\"Sales Amount\" /><Layout Database=\"Sales2\" /></Screen>", renamed);
+            Assert.Equal(renamed, RenameDatabasesUtilities.RenameScreenDatabases(screen, new List<RenameDatabaseName> { new RenameDatabaseName(null, "X"), new RenameDatabaseName("Sales", "Budget") }));
 
             var messages = new List<MailboxMessage> { new FailedProcedureMessage(), new DisconnectMessage(), new FrozenProcedureMessage() };
             messages.Sort(new MessageComparer());

@@ -56,7 +56,7 @@ namespace BoardCapsuleManager
 
             foreach (RenameDatabaseName rdbn in renameDbList)
             {
-                if (!rdbn.OldDbName.Equals(rdbn.NewDbName) && (!string.IsNullOrEmpty(rdbn.NewDbName)) &&
+                if (!string.Equals(rdbn.OldDbName, rdbn.NewDbName) && (!string.IsNullOrEmpty(rdbn.NewDbName)) &&
                         (!string.IsNullOrEmpty(rdbn.OldDbName)) && (strScreen.Contains(@"""" + rdbn.OldDbName + @"""")))
                 {
                     strScreen = strScreen.Replace(@"""" + rdbn.OldDbName + @"""", @"""" + rdbn.NewDbName + @"""");
