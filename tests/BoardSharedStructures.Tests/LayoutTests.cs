@@ -210,6 +210,20 @@ namespace BoardSharedStructures.Tests
             group.ObservableDataModel.Add(new Leaf());
             flat[1].IsExpanded = true;
             Assert.Equal(5, flat.Count);
+
+            // nested groups: a new row lands under its own group, a cleared or removed group leaves no rows behind
+            var inner = new AdvancedObservableDataModel<Leaf>(new List<Leaf> { new Leaf() });
+            var outer = new AdvancedObservableDataModel<ITreeListViewItem>(new List<ITreeListViewItem> { inner, new Leaf() });
+            var rows = new AdvancedObservableDataModel<ITreeListViewItem>(new List<ITreeListViewItem> { outer }).ObservableFlatDataModel;
+            var added = new Leaf();
+            outer.ObservableDataModel.Insert(1, added);
+            Assert.Same(added, rows[3].Data);
+            inner.ObservableDataModel.Add(new Leaf());
+            Assert.Equal(6, rows.Count);
+            inner.ObservableDataModel.Clear();
+            Assert.Equal(4, rows.Count);
+            outer.Remove(added);
+            Assert.Equal(3, rows.Count);
         }
     }
 }

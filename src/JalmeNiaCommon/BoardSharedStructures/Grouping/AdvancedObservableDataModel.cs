@@ -74,7 +74,7 @@ namespace BoardSharedStructures.Grouping
         {
             if (value is CustomItem)
             {
-                _dataModel.Remove((CustomItem)value);
+                ObservableDataModel.Remove((CustomItem)value);
             }
         }
 
@@ -100,6 +100,7 @@ namespace BoardSharedStructures.Grouping
 
         private void HookItemCollectionChanged(ITreeListViewGroupBase group)
         {
+            group.CollectionChanged -= new NotifyCollectionChangedEventHandler(group_CollectionChanged);
             group.CollectionChanged += new NotifyCollectionChangedEventHandler(group_CollectionChanged);
             for (int i = 0; i < group.Count; i++)
             {
@@ -196,7 +197,7 @@ namespace BoardSharedStructures.Grouping
                 {
                     if (e.Action == NotifyCollectionChangedAction.Reset)
                     {
-                        foreach (ITreeListViewItem _oldItem in e.OldItems)
+                        foreach (ITreeListViewItem _oldItem in e.OldItems ?? new ArrayList())
                         {
                             if (_oldItem is ITreeListViewGroupBase)
                             {
@@ -208,6 +209,14 @@ namespace BoardSharedStructures.Grouping
                                 RemoveFromObservableFlatDataModel(_container);
                             }
                         }
+                        for (int j = _observableFlatDataModel.IndexOf(container) + 1; j < _observableFlatDataModel.Count && _observableFlatDataModel[j].Level > container.Level; j++)
+                        {
+                            if (_observableFlatDataModel[j].Data is ITreeListViewGroupBase)
+                            {
+                                UnHookItemCollectionChanged((ITreeListViewGroupBase)_observableFlatDataModel[j].Data);
+                            }
+                        }
+                        CollapseContainer(container);
                     }
                     else
                     {
@@ -230,9 +239,17 @@ namespace BoardSharedStructures.Grouping
                             {
                                 int count = e.NewStartingIndex + i;
                                 int dataIndex = _observableFlatDataModel.IndexOf(container);
+                                int insertIndex = dataIndex + 1;
+                                for (int skipped = 0; insertIndex < _observableFlatDataModel.Count && _observableFlatDataModel[insertIndex].Level > container.Level; insertIndex++)
+                                {
+                                    if (_observableFlatDataModel[insertIndex].Level == container.Level + 1 && skipped++ == count)
+                                    {
+                                        break;
+                                    }
+                                }
                                 TreeListViewItemContainer _container = new TreeListViewItemContainer(sender as ITreeListViewGroupBase, (ITreeListViewItem)e.NewItems[i], container.Level + 1);
                                 _container.PropertyChanged += new PropertyChangedEventHandler(container_PropertyChanged);
-                                _observableFlatDataModel.Insert(dataIndex + count + 1, _container);
+                                _observableFlatDataModel.Insert(insertIndex, _container);
                                 if (e.NewItems[i] is ITreeListViewGroupBase)
                                 {
                                     HookItemCollectionChanged((ITreeListViewGroupBase)e.NewItems[i]);
