@@ -10,6 +10,7 @@ namespace BoardSharedStructures.Grouping
         private int _level;
         private ITreeListViewItem _data;
         private ITreeListViewGroupBase _collectionContainer;
+        private System.Collections.Specialized.NotifyCollectionChangedEventHandler _weakHandler;
         private bool _isExpanded = true;
         public bool IsExpanded
         {
@@ -45,7 +46,23 @@ namespace BoardSharedStructures.Grouping
             _collectionContainer = collectionContainer;
             if (_collectionContainer != null)
             {
-                _collectionContainer.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(_collectionContainer_CollectionChanged);
+                var weakSelf = new WeakReference(this);
+                var container = _collectionContainer;
+                System.Collections.Specialized.NotifyCollectionChangedEventHandler handler = null;
+                handler = (sender, e) =>
+                {
+                    var self = weakSelf.Target as TreeListViewItemContainer;
+                    if (self != null)
+                    {
+                        self._collectionContainer_CollectionChanged(sender, e);
+                    }
+                    else
+                    {
+                        container.CollectionChanged -= handler;
+                    }
+                };
+                _weakHandler = handler;
+                container.CollectionChanged += handler;
             }
             _data = data;
             _level = level;
@@ -55,7 +72,7 @@ namespace BoardSharedStructures.Grouping
         {
             if (_collectionContainer != null)
             {
-                _collectionContainer.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(_collectionContainer_CollectionChanged);
+                _collectionContainer.CollectionChanged -= _weakHandler;
             }
         }
         private void _collectionContainer_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
