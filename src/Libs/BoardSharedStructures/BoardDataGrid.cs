@@ -154,7 +154,7 @@ namespace BoardUtilities
 				leftColumnIndex -= 1;
 			}
 
-			if (leftColumnIndex == 0)
+			if (cell == null || leftColumnIndex == 0)
 			{
 				int rightColumnIndex = originalCell.ColumnPosition + 1;
 
