@@ -1664,7 +1664,7 @@ namespace BoardSharedStructures
         /// </summary>
         [XmlIgnore]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Double GreenAlertValue { get { return m_FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.Value; } set { if (m_FirstAlert == null) { m_FirstAlert = AlertUtils.GetDefaultValues(); } m_FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.Value = value; NotifyPropertyChanged("GreenAlertValue"); } }
+        public Double GreenAlertValue { get { return FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.Value; } set { if (m_FirstAlert == null) { m_FirstAlert = AlertUtils.GetDefaultValues(); } m_FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.Value = value; NotifyPropertyChanged("GreenAlertValue"); } }
 
 
         /// <summary>
@@ -1672,7 +1672,7 @@ namespace BoardSharedStructures
         /// </summary>
         [XmlIgnore]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Double RedAlertValue { get { return m_FirstAlert.ValueWrapper.Value; } set { if (m_FirstAlert == null) { m_FirstAlert = AlertUtils.GetDefaultValues(); } m_FirstAlert.ValueWrapper.Value = value; NotifyPropertyChanged("RedAlertValue"); } }
+        public Double RedAlertValue { get { return FirstAlert.ValueWrapper.Value; } set { if (m_FirstAlert == null) { m_FirstAlert = AlertUtils.GetDefaultValues(); } m_FirstAlert.ValueWrapper.Value = value; NotifyPropertyChanged("RedAlertValue"); } }
         
 
         /// <summary>
@@ -1680,7 +1680,7 @@ namespace BoardSharedStructures
         /// </summary>
         [XmlIgnore]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Brush GreenAlertColor { get { return m_FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.BrushWrapper.Brush; } set { if (value != null) { m_FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.BrushWrapper.Brush = value; } NotifyPropertyChanged("GreenAlertColor"); } }
+        public Brush GreenAlertColor { get { return FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.BrushWrapper.Brush; } set { if (value != null) { FirstAlert.ValueWrapper.BrushWrapper.ValueWrapper.BrushWrapper.Brush = value; } NotifyPropertyChanged("GreenAlertColor"); } }
         
 
         /// <summary>
@@ -1688,7 +1688,7 @@ namespace BoardSharedStructures
         /// </summary>
         [XmlIgnore]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Brush RedAlertColor { get { return m_FirstAlert.Brush; } set { if (value != null) { m_FirstAlert.Brush = value; } NotifyPropertyChanged("RedAlertColor"); } }
+        public Brush RedAlertColor { get { return FirstAlert.Brush; } set { if (value != null) { FirstAlert.Brush = value; } NotifyPropertyChanged("RedAlertColor"); } }
         
         
 
