@@ -103,7 +103,7 @@ namespace BoardSharedStructures
         [DefaultValue(null)]
         public string SummaryFunction
         {
-            get { return Localize.Me( m_SummaryFunction ); }
+            get { return m_SummaryFunction; }
             set { m_SummaryFunction = value; }
         }
         [DataMember]
@@ -314,7 +314,7 @@ namespace BoardSharedStructures
                 if (m_FontSize > fontSize + 3 || m_FontSize < fontSize - 3)
                     return true;
             }
-            if (m_FontFamily != null && !m_FontFamily.Equals(fontFamily))
+            if (FontFamily != null && !FontFamily.Equals(fontFamily))
                 return true;
             return false;
         }
