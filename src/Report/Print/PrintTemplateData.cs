@@ -54,7 +54,7 @@ namespace BoardSharedStructures
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public TemplateCellContent[] TemplateCellsSerialized
         {
-            get { return TemplateCells.ToArray(); }
+            get { return TemplateCells == null ? null : TemplateCells.ToArray(); }
             set { m_templateCells = new List<TemplateCellContent>(value); }
         }
     }
