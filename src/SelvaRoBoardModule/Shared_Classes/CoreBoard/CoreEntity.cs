@@ -200,6 +200,8 @@ namespace BoardSharedStructures
 		public CoreEntity(CoreEntity e)
 		{
 			CoreEntityInitialization( e.Idx, e.Description, e.CodeWidth, e.DescWidth, e.ItemNumber, e.MaxItemNumber, e.SortBy, e.Display, e.IsRollupEntity, e.AllowUserView, e.ElementIdxMin, e.ElementIdxMax, e.IsDefaultTemporal, e.Group );
+			Mask = e.Mask;
+			DefaultRowFormatter = e.DefaultRowFormatter;
 		}
 
 		public CoreEntity( int idx, string description, short codeWidth, short descWidth, int itemNumber, int maxItemNumber, SortByEnum sortBy, DisplayEnum display, bool isRollupEntity, bool allowUserView, int elementIdxMin, int elementIdxMax, bool isDefaultTemporal, string group )
