@@ -46,12 +46,23 @@ namespace BoardUtilities
 
 		public override void Write( string message )
 		{
-			Console.Text += message;
+			Append( message );
+		}
+
+		private void Append( string text )
+		{
+			Application app = Application.Current;
+			if ( app != null && !app.Dispatcher.CheckAccess() )
+			{
+				app.Dispatcher.BeginInvoke( new Action<string>( Append ), text );
+				return;
+			}
+			Console.Text += text;
 		}
 
 		public override void WriteLine( string message )
 		{
-			Console.Text += message + "\r\n";
+			Append( message + "\r\n" );
 		}
 	}
 }
