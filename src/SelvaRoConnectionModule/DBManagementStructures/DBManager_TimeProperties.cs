@@ -312,12 +312,12 @@ namespace BoardSharedStructures.DBManagement
 
         public bool IsYearToInvalidNumber()
         {
-            return (YearTo < YearTo);
+            return (YearTo <= 0);
         }
 
         public bool IsYearFromInvalidNumber()
         {
-            return YearFrom < YearFrom;
+            return YearFrom <= 0;
         }
 
         public bool IsRangeInvalid()
