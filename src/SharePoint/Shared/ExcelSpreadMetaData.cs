@@ -68,7 +68,7 @@ namespace BoardSharedStructures
 		}
 		private void ArrangeValuesForHideZeros(bool isPivotTableMode)
 		{
-            if ((Layout == null) || (Layout.Layout == null) || (Layout.Layout.CoreLayout == null)) return;
+            if ((Values == null) || (Layout == null) || (Layout.Layout == null) || (Layout.Layout.CoreLayout == null)) return;
 			var plus = 1;
 			if (isPivotTableMode) plus = Layout.Layout.CoreLayout.ByRowIdx.Count;
 			foreach (var spreadColDescription in Cols)
