@@ -95,7 +95,7 @@ namespace BoardSharedStructures
 				var isHttpsEnabled = boardApi.IsHttpsEnabled();
 				var port = isHttpsEnabled ? boardApi.GetHttpsPort() : boardApi.GetHttpPort();
 				var cleanUri = uri.Trim(' ');
-				var match = Regex.Match(cleanUri, "^net.tcp://(.+):[0-9]+/?$");
+				var match = Regex.Match(cleanUri, "^net.tcp://(.+?)(?::[0-9]+)?/?$");
 				var srv = match.Groups[1].Captures[0].Value;
 				queryMetadata.BaseURL = isHttpsEnabled ? string.Format("https://{0}:{1}/?name={2}{3}", srv, port, query, string.Empty) : string.Format("http://{0}:{1}/?name={2}{3}", srv, port, query, string.Empty);
 				return queryMetadata;
@@ -137,7 +137,7 @@ namespace BoardSharedStructures
 		/// Gets list of SerializableRepositoryMetadata objects
 		/// </summary>
 		[DataMember]
-		[XmlAttribute]
+		[XmlElement]
 		public List<SerializableRepositoryMetadata> RepositoryMetadataList
 		{
 			get
