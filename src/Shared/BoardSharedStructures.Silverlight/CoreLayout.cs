@@ -79,7 +79,7 @@ namespace BoardSharedStructures
                 m_DatabaseName = value;
                 if (!string.IsNullOrEmpty(temp))
                 {
-                    if (!value.Equals(temp))
+                    if (!string.Equals(value, temp))
                     {
                         DatabaseChanged();
                     }
