@@ -75,6 +75,7 @@ namespace BoardSharedStructures.Tests
             var denied = SecurityProfileBasedTreeBuilder.BuildTree(root, false, listed);
             Assert.Equal(new[] { "budget/Plans/P.cpsx" }, denied.GetFiles());
             Assert.False(denied.IsSelectable);
+            Assert.Equal(new[] { _root + "budget/Plans/P.cpsx" }, SecurityProfileBasedTreeBuilder.BuildTree(root, true, listed).GetFiles());
         }
 
         [Fact]

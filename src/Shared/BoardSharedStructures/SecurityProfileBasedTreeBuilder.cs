@@ -57,18 +57,20 @@ namespace BoardUtilities
             FullSelectableDirectory fsDir = new FullSelectableDirectory();
             fsDir.Name = di.Name;
 
+            string relativePath = di.FullName.Replace(root.FullName, string.Empty);
+            if (relativePath.StartsWith(@"\"))
+            {
+                relativePath = relativePath.Substring(1, relativePath.Length - 1);
+            }
+
             if (saveFullPaths)
                 fsDir.Path = di.FullName;
             else
             {
-                fsDir.Path = di.FullName.Replace(root.FullName, string.Empty);
-                if (fsDir.Path.StartsWith(@"\"))
-                {
-                    fsDir.Path = fsDir.Path.Substring(1, fsDir.Path.Length - 1);
-                }
+                fsDir.Path = relativePath;
             }
 
-            if (securityProfile != null && securityProfile.AllowCapsulesFolders == CapsulesAccessMode.DenyAccessToListedSubFolders && IsListed(securityProfile, fsDir.Path))
+            if (securityProfile != null && securityProfile.AllowCapsulesFolders == CapsulesAccessMode.DenyAccessToListedSubFolders && IsListed(securityProfile, relativePath))
             {
                 throw new UnauthorizedAccessException(Localize.Me("Your Board Security profile does not allow access to this folder."));
             }
@@ -89,7 +91,7 @@ namespace BoardUtilities
             if (securityProfile != null && securityProfile.AllowCapsulesFolders != CapsulesAccessMode.DenyAccessToListedSubFolders)
             {
                 bool add = securityProfile.AllowCapsulesFolders == CapsulesAccessMode.AllowAccessToAllSubFolders ||
-                           IsListed(securityProfile, fsDir.Path) || IsInsideListedFolder(securityProfile, fsDir.Path);
+                           IsListed(securityProfile, relativePath) || IsInsideListedFolder(securityProfile, relativePath);
                 if (add)
                 {
                     AddFiles(di, saveFullPaths, root, fsDir);
@@ -97,7 +99,7 @@ namespace BoardUtilities
             }
             else
             {
-                if (!IsListed(securityProfile, fsDir.Path))
+                if (!IsListed(securityProfile, relativePath))
                 {
                     AddFiles(di, saveFullPaths, root, fsDir);
                 }
@@ -106,7 +108,7 @@ namespace BoardUtilities
             {
                 if (fsDir.SubDirs.Count == 0 || fsDir.SubDirs.All(x => x.IsFile))
                 {
-                    if (!IsListed(securityProfile, fsDir.Path) && !IsInsideListedFolder(securityProfile, fsDir.Path))
+                    if (!IsListed(securityProfile, relativePath) && !IsInsideListedFolder(securityProfile, relativePath))
                     {
                         throw new UnauthorizedAccessException(Localize.Me("Your Board Security profile does not allow access to this folder."));
                     }
