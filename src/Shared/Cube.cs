@@ -390,7 +390,7 @@ namespace BoardSharedStructures
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public HashSet<VarianceModeEnum> VarianceModeList
 		{
-			get { return _varianceModeList ?? new HashSet<VarianceModeEnum>(); }
+			get { if (_varianceModeList == null) { _varianceModeList = new HashSet<VarianceModeEnum>(); } return _varianceModeList; }
 			set { _varianceModeList = value; NotifyPropertyChanged("VarianceModeList"); }
 		}
 
