@@ -10,6 +10,10 @@ namespace BoardSharedStructures
     [Serializable]
     public class CubesLoadedPeriodsType
     {
+        public CubesLoadedPeriodsType()
+        {
+        }
+
         public CubesLoadedPeriodsType(short serverSideBiggestDDv, short biggestCubeVersion, int timeEntityIdx, int first, int last)
         {
             ServerSideBiggestDDv = serverSideBiggestDDv;
@@ -19,15 +23,20 @@ namespace BoardSharedStructures
             LastLoadedPeriod = last;
         }
 
+        [DataMember]
         public short ServerSideBiggestDDv { get; set; } // ServerSideBiggest
         
 
+        [DataMember]
         public short BiggestCubeVersion { get; set; }
         
+        [DataMember]
         public int TimeEntityIdx { get; set; }
 
+        [DataMember]
         public int FirstLoadedPeriod { get; set; }
 
+        [DataMember]
         public int LastLoadedPeriod { get; set; }
 
 
