@@ -26,7 +26,7 @@ namespace BoardSharedStructures.Security
         private GenericSerializableHashtable<string, List<UserSelection>> _userSelections;
 
         [DataMember]
-        [XmlAttribute]
+        [XmlElement]
         public GenericSerializableHashtable<string, List<UserSelection>> UserSelections
         {
             get
