@@ -437,6 +437,7 @@ namespace BoardSharedStructures.Security
                    a._denyLayoutDesigner == b._denyLayoutDesigner &&
                    a._denySelect == b._denySelect &&
                    a._denyExportAndPrint == b._denyExportAndPrint &&
+                   a._denySubscribeAndSendTo == b._denySubscribeAndSendTo &&
                    a._DenyProcedureEditing == b._DenyProcedureEditing &&
                    a._isAdmin == b._isAdmin &&
                    a._IsMSOfficeEnabled == b._IsMSOfficeEnabled &&
@@ -450,7 +451,8 @@ namespace BoardSharedStructures.Security
                return false;
 
             if (a._capsulesFolders != null && b._capsulesFolders != null)
-                equal = equal && (a._capsulesFolders.Except(b._capsulesFolders).Count() == 0);
+                equal = equal && (a._capsulesFolders.Except(b._capsulesFolders).Count() == 0) &&
+                        (b._capsulesFolders.Except(a._capsulesFolders).Count() == 0);
             else
                 equal = equal && (a._capsulesFolders == b._capsulesFolders);
 
@@ -458,7 +460,11 @@ namespace BoardSharedStructures.Security
             {
                 equal = equal && a._databaseProfiles.Keys.OfType<string>().Except(b._databaseProfiles.Keys.OfType<string>()).Count() ==
                       0;
+                equal = equal && b._databaseProfiles.Keys.OfType<string>().Except(a._databaseProfiles.Keys.OfType<string>()).Count() ==
+                      0;
                 equal = equal && a._databaseProfiles.Values.OfType<string>().Except(b._databaseProfiles.Values.OfType<string>()).Count() ==
+                      0;
+                equal = equal && b._databaseProfiles.Values.OfType<string>().Except(a._databaseProfiles.Values.OfType<string>()).Count() ==
                       0;
             }
             else

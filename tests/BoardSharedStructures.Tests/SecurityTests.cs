@@ -65,6 +65,13 @@ namespace BoardSharedStructures.Tests
             var d = profile();
             d.License = LicenseType.Mobile;
             Assert.True(profile() != d);
+            var e = profile();
+            e.DenySubscribeAndSendTo = true;
+            Assert.True(profile() != e);
+            var f = profile();
+            f.CapsulesFolders.Add("HR");
+            Assert.True(profile() != f);
+
         }
 
         [Fact]
