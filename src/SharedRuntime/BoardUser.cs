@@ -45,8 +45,7 @@ namespace BoardSharedStructures.Security
         }
 
 
-        [XmlAttribute]
-        [DataMember]
+        [XmlIgnore]
         public bool ForceOnNextLogin
         {
             get { return ServerSettings.Default.ManagePassword && _forceOnNextLogin; }
@@ -55,6 +54,17 @@ namespace BoardSharedStructures.Security
                 _forceOnNextLogin = value;
                 FailedLoginCount = 0;
             }
+        }
+
+        /// <summary>
+        /// Stored value of <see cref="ForceOnNextLogin"/>, loaded without side effects.
+        /// </summary>
+        [XmlAttribute("ForceOnNextLogin")]
+        [DataMember(Name = "ForceOnNextLogin")]
+        public bool ForceOnNextLoginData
+        {
+            get { return ForceOnNextLogin; }
+            set { _forceOnNextLogin = value; }
         }
 
         [XmlAttribute]
@@ -90,8 +100,7 @@ namespace BoardSharedStructures.Security
             set { _lastLogin = value; }
         }
 
-        [DataMember]
-        [XmlAttribute]
+        [XmlIgnore]
         public string PasswordHash
         {
             get { return _passwordHash; }
@@ -100,6 +109,17 @@ namespace BoardSharedStructures.Security
                 _passwordHash = value;
                 UpdatePasswords(value);
             }
+        }
+
+        /// <summary>
+        /// Stored value of <see cref="PasswordHash"/>, loaded without side effects.
+        /// </summary>
+        [DataMember(Name = "PasswordHash")]
+        [XmlAttribute("PasswordHash")]
+        public string PasswordHashData
+        {
+            get { return _passwordHash; }
+            set { _passwordHash = value; }
         }
 
         [DataMember]

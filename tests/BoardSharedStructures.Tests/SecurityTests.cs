@@ -72,6 +72,11 @@ namespace BoardSharedStructures.Tests
             f.CapsulesFolders.Add("HR");
             Assert.True(profile() != f);
 
+            // a stored user keeps its lockout count and password date when it is loaded
+            var stored = (BoardUser)new System.Xml.Serialization.XmlSerializer(typeof(BoardUser)).Deserialize(new System.IO.StringReader(
+                "<BoardUser xmlns='" + ServerSettings.BOARD_NAMESPACE + "' Name='ann' FailedLoginCount='6' ForceOnNextLogin='true' PasswordHash='h1' LastPasswordChange='2020-01-02T00:00:00'/>"));
+            Assert.Equal(6, stored.FailedLoginCount);
+            Assert.Equal(new DateTime(2020, 1, 2), stored.LastPasswordChange);
         }
 
         [Fact]
