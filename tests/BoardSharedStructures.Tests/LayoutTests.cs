@@ -103,6 +103,8 @@ namespace BoardSharedStructures.Tests
             meta.FillChangedCells(Localize.Localizer, 3, 3, 12.5, true);
             var changed = meta.ChangedCells.Single();
             Assert.Equal(new object[] { 3, 2, 12.5, 10.0 }, new[] { changed.Row, changed.Col, changed.NewValue, changed.OldValue });
+            meta.FillChangedCells(Localize.Localizer, 3, 3, null, true);
+            Assert.Null(meta.ChangedCells.Last().NewValue);
 
             Assert.Equal(new[] { 8, 7 }, meta.CreateListDrillDownFrom(3).Select(e => e.CurrentElementIdx));
         }

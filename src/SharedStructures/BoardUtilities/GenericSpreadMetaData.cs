@@ -499,7 +499,7 @@ namespace BoardUtilities
                     continue;
                 }
 
-                if (layoutResponse.SpreadColAttributes[i] != null && layoutResponse.SpreadColAttributes[i].LTVGtype != LTVGenum.Value)
+                if (layoutResponse.SpreadColAttributes[i] == null || layoutResponse.SpreadColAttributes[i].LTVGtype != LTVGenum.Value)
                 {
                     continue;
                 }
@@ -531,7 +531,7 @@ namespace BoardUtilities
                     continue;
                 }
 
-                if (layoutResponse.SpreadColAttributes[i] != null && layoutResponse.SpreadColAttributes[i].LTVGtype != LTVGenum.Value)
+                if (layoutResponse.SpreadColAttributes[i] == null || layoutResponse.SpreadColAttributes[i].LTVGtype != LTVGenum.Value)
                 {
                     continue;
                 }
@@ -838,7 +838,7 @@ namespace BoardUtilities
                         }
                         else if (string.Equals(TotalFormula, "CALCULATED"))
                         {
-                            TotalFormula = @"=(" + GetParsedFormula(layoutResponse, coreLayout, startCol, rowTotal.SpreadCol);
+                            TotalFormula = @"=(" + GetParsedFormula(layoutResponse, coreLayout, startCol, rowTotal.SpreadCol) + ")";
                         }
                         else
                         {
@@ -870,11 +870,11 @@ namespace BoardUtilities
                                 if (!String.IsNullOrEmpty(TotalFormula))
                                 {
                                     string result = TotalFormula.Replace("#boardstring#", (row.SpreadRow + (startRow - 1)).ToString());
-                                    values[row.SpreadRow, rowTotal.SpreadCol] = result;
+                                    values[row.SpreadRow, rowTotal.SpreadCol - i] = result;
                                 }
                                 else
                                 {
-                                    values[row.SpreadRow, rowTotal.SpreadCol] = TotalFormula;
+                                    values[row.SpreadRow, rowTotal.SpreadCol - i] = TotalFormula;
                                 }
                             }
                         }
@@ -1030,7 +1030,7 @@ namespace BoardUtilities
                         {
                             if (this.BlockAllowChanges[this.Cols[col - 1].BlockID])
                             {
-                                if (Values[row - 1, col] == null && String.IsNullOrEmpty(excelValues[row, col].ToString()))
+                                if (Values[row - 1, col] == null && String.IsNullOrEmpty(Convert.ToString(excelValues[row, col])))
                                 {
                                     FillChangedCells(localizer, row, col + 1, excelValues[row, col], IsDataEntryOnline);
                                 }
@@ -1078,7 +1078,7 @@ namespace BoardUtilities
             {
                 cellSPValue = Values[Row - 1, Col - 1].ToString();
             }
-            if (excelValue.ToString() != cellSPValue)
+            if (Convert.ToString(excelValue) != cellSPValue)
             {
                 if (isDataEntry)
                 {
@@ -1116,7 +1116,7 @@ namespace BoardUtilities
                                 this.ChangedCells.Add(new SpreadCellChangedClassExcel(this.Rows[Row - 1].OriginalPosition,
                                         this.Cols[Col - 2].OriginalPosition, dateExcelValue, dateSpreadValue, Row - 1, Col - 2));
                             }
-                            else if (colType == ColumnTypeEnum.Number && Double.TryParse(cellSPValue, out db2) && Double.TryParse(excelValue.ToString(), out db1))
+                            else if (colType == ColumnTypeEnum.Number && Double.TryParse(cellSPValue, out db2) && Double.TryParse(Convert.ToString(excelValue), out db1))
                             {
                                 this.ChangedCells.Add(new SpreadCellChangedClassExcel(this.Rows[Row - 1].OriginalPosition,
                                         this.Cols[Col - 2].OriginalPosition, db1, db2, Row - 1, Col - 2));
@@ -1124,7 +1124,7 @@ namespace BoardUtilities
                             else if (colType == ColumnTypeEnum.Text)
                             {
                                 this.ChangedCells.Add(new SpreadCellChangedClassExcel(this.Rows[Row - 1].OriginalPosition,
-                                                this.Cols[Col - 2].OriginalPosition, excelValue.ToString(), cellSPValue, Row - 1, Col - 2));
+                                                this.Cols[Col - 2].OriginalPosition, Convert.ToString(excelValue), cellSPValue, Row - 1, Col - 2));
                             }
                             else
                             {
