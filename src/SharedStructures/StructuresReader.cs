@@ -488,7 +488,7 @@ namespace BoardSharedStructures
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Idx.GetHashCode();
         }
 
         [DataMember]
@@ -718,7 +718,7 @@ namespace BoardSharedStructures
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Idx.GetHashCode();
         }
 
         [XmlAttribute]
