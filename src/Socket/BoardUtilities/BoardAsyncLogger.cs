@@ -88,7 +88,7 @@ namespace BoardUtilities
 		{
 			SetUpLog(fileName, preserveFileName);
 
-			Log(fileName, Message);
+			Log(fileName, preserveFileName, Message);
 
 			string resultingXML = null;
 			// Serialize the object, and close the TextWriter
@@ -104,7 +104,7 @@ namespace BoardUtilities
 				}
 			}
 
-			Log(fileName, resultingXML);
+			Log(fileName, preserveFileName, resultingXML);
 		}
 		public static void Log(string fileName, params string[] textItems)
 		{
