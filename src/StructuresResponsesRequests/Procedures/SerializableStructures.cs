@@ -462,7 +462,7 @@ namespace BoardUtilities
         {
             foreach (var key in data.Keys)
             {
-                if (data[key].Equals(value))
+                if (object.Equals(data[key], value))
                 {
                     return (TKey)key;
                 }
@@ -731,7 +731,7 @@ namespace BoardUtilities
         {
             foreach (var key in data.Keys)
             {
-                if (data[key].Equals(value))
+                if (object.Equals(data[key], value))
                 {
                     return (TKey)key;
                 }
