@@ -27,9 +27,9 @@ namespace BoardUtilities
         {
             // This handles a conversion from the target property back to the source property
             if ( (SqlFeedModeEnum)value == SqlFeedModeEnum.Clear_Update) 
-                return 0;
+                return (byte)0;
             else
-                return  1;
+                return  (byte)1;
         }
         #endregion
     }
