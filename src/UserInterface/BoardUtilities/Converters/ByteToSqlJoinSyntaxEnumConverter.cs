@@ -27,9 +27,9 @@ namespace BoardUtilities
         {
             // This handles a conversion from the target property back to the source property
             if ( (SqlJoinSyntaxEnum)value == SqlJoinSyntaxEnum.Where) 
-                return 0;
+                return (byte)0;
             else
-                return  1;
+                return  (byte)1;
         }
         #endregion
     }
