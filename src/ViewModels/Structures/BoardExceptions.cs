@@ -75,7 +75,8 @@ namespace BoardSharedStructures
             {
                 ex = ex.InnerException;
             }
-            else if (!(ex is BoardException) || 
+
+            if (!(ex is BoardException) || 
                 ((BoardException)ex).ExceptionType != ExceptionTypeEnum.CanContinue)
             {
                 // fault the app unless the exception allows continuing
