@@ -55,11 +55,11 @@ namespace BoardUtilities
             internal short Sbz2;
         }
         [DllImport("advapi32.dll", EntryPoint = "FreeSid", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true)]
-        internal static extern void FreeSid(ref IntPtr pSid);
+        internal static extern void FreeSid(IntPtr pSid);
         [DllImport("advapi32.dll", EntryPoint = "GetLengthSid", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true)]
-        internal static extern int GetLengthSid(ref IntPtr pSid);
+        internal static extern int GetLengthSid(IntPtr pSid);
         [DllImport("advapi32.dll", EntryPoint = "GetSidIdentifierAuthority", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true)]
-        internal static extern IntPtr GetSidIdentifierAuthority(ref IntPtr pSid);
+        internal static extern IntPtr GetSidIdentifierAuthority(IntPtr pSid);
         internal static string GetWin32ErrorMessage(int lcError)
         {
             System.Text.StringBuilder str = new System.Text.StringBuilder(1024);
@@ -95,6 +95,7 @@ namespace BoardUtilities
             internal long lpSecurityDescriptor;
             internal int bInheritHandle;
         }
+        [StructLayout(LayoutKind.Sequential, Size = 40)]
         internal struct SECURITY_DESCRIPTOR
         {
             internal byte Revision;
