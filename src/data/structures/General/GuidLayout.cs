@@ -9,6 +9,10 @@ namespace BoardSharedStructures
 	{
         private Layout m_layout;
 
+        public GuidLayout()
+        {
+        }
+
         public GuidLayout(Layout layout, int id)
 		{
 			Layout = layout;
