@@ -34,7 +34,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J38_CapsuleFolderTreesListFoldersAndCapsules()
+        public void CapsuleFolderTreesListFoldersAndCapsules()
         {
             var root = new DirectoryInfo(_root);
 
@@ -57,7 +57,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J38_SecurityProfileKeepsOnlyTheFoldersItAllows()
+        public void SecurityProfileKeepsOnlyTheFoldersItAllows()
         {
             var root = new DirectoryInfo(_root);
             var listed = new BoardSecurityProfile
@@ -79,7 +79,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J39_BeamModelsCartAndCapsuleUserPropertiesAreSavedAndLoaded()
+        public void BeamModelsCartAndCapsuleUserPropertiesAreSavedAndLoaded()
         {
             var scenario = BeamScenarioModel.Create();
             scenario.TargetCubeIdx = 4;
@@ -112,7 +112,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J40_ScreenTilesOfTwoScreensRoundTripThroughXml()
+        public void ScreenTilesOfTwoScreensRoundTripThroughXml()
         {
             var tiles = new ScreenTilesConfiguration();
             tiles.Configurations.Add(Guid.NewGuid(), new ScreenTileConfiguration { SerializedLayout = "<Tiles>Sales</Tiles>" });

@@ -23,7 +23,7 @@ namespace BoardSharedStructures.Tests
     public class ConnectorTests
     {
         [Fact]
-        public void J46_ConnectorServicesRunThroughTheDelegatesTheirCallerHandsIn()
+        public void ConnectorServicesRunThroughTheDelegatesTheirCallerHandsIn()
         {
             var connections = new List<BoardConnectorConnection>
             {
@@ -67,14 +67,14 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J46_UnknownAdapterTypeOrQueryIsRejected()
+        public void UnknownAdapterTypeOrQueryIsRejected()
         {
             Assert.Throws<AdapterNotFoundException>(() => AdaptersFactoryForClient.GetAdapter((BoardConnectorExtractionType)99));
             Assert.Throws<AdapterNotFoundException>(() => AdaptersFactoryForClient.GetAdapter(new UnknownQuery()));
         }
 
         [Fact]
-        public void J47_SoqlResultBecomesTypedDataTableAndSelectStarIsExpanded()
+        public void SoqlResultBecomesTypedDataTableAndSelectStarIsExpanded()
         {
             var service = new SalesforceService();
             var connection = new SalesforceConnection { ConnectionName = "sf" };
@@ -123,7 +123,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J48_ODataEntriesFillADataTableAndAnEdmModelBecomesConnectorTables()
+        public void ODataEntriesFillADataTableAndAnEdmModelBecomesConnectorTables()
         {
             var entries = new List<IDictionary<string, object>>
             {
@@ -170,7 +170,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J49_QueryTextsAreRewrittenForTheSourceAndTheDataReader()
+        public void QueryTextsAreRewrittenForTheSourceAndTheDataReader()
         {
             Assert.Equal("SELECT a FROM [proj:ds.sales] LIMIT 10", GoogleBigQueryUtils.GetBigQueryStatement("SELECT a FROM sales LIMIT 10", "proj", "ds"));
             Assert.Equal("SELECT a FROM [proj:ds.sales]", GoogleBigQueryUtils.GetBigQueryStatement("SELECT a FROM sales", "proj", "ds"));

@@ -44,7 +44,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J41_FactoryOpensOdbcConnectionAndRunsCommands()
+        public void FactoryOpensOdbcConnectionAndRunsCommands()
         {
             BoardDBConnectionFactory f = Factory();
             Assert.Equal(ConnectionType.ODBC, f.ConnectionType);
@@ -59,7 +59,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J41_ConnectionStringPicksProviderAndCredentials()
+        public void ConnectionStringPicksProviderAndCredentials()
         {
             var dsn = new BoardDBConnectionFactory("Provider=MSDASQL.1;User ID=u;Password=p;Data Source=BoardDsn", "board", "pw", 30);
             var keys = new DbConnectionStringBuilder { ConnectionString = dsn.Provider };
@@ -75,7 +75,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J42_FirstNRowsPerDialect()
+        public void FirstNRowsPerDialect()
         {
             BoardDBConnectionFactory f = Factory();
             using (DbConnection c = f.Connection)
@@ -91,7 +91,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J43_PagerWritesEditsAndInsertsBack()
+        public void PagerWritesEditsAndInsertsBack()
         {
             BoardDBConnectionFactory f = Factory();
             using (DbConnection c = f.Connection)
@@ -122,7 +122,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J45_FastTrackConfigurationValidatesSavesAndLoads()
+        public void FastTrackConfigurationValidatesSavesAndLoads()
         {
             var data = new DataTable("orders");
             data.Columns.Add("lib.cust.code");
@@ -151,7 +151,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J45_FastTrackValidationRejectsBadSettings()
+        public void FastTrackValidationRejectsBadSettings()
         {
             var config = new FastTrackConfiguration();
             Assert.Throws<SqlFederatorTimeRangeValidationException>(() => config.Validate("a/b"));

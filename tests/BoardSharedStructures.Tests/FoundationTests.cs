@@ -24,7 +24,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J01_BindableClassTracksChangesOfItsGraph()
+        public void BindableClassTracksChangesOfItsGraph()
         {
             var p = new Parent();
             Assert.Throws<Exception>(() => p.IsChanged());
@@ -48,7 +48,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J02_ExceptionsRoundTripAndDescribeTheirErrorCode()
+        public void ExceptionsRoundTripAndDescribeTheirErrorCode()
         {
             var ex = new BoardServerException(BoardErrorCodes.WrongPassword, "detail");
             var bf = new BinaryFormatter();

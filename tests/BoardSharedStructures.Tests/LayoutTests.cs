@@ -29,7 +29,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J29_LayoutResponseCompactsGridAndSurvivesBinaryRoundTrip()
+        public void LayoutResponseCompactsGridAndSurvivesBinaryRoundTrip()
         {
             // the grid arrives over the wire as ValuesSerialize and is then kept in binary form
             var rows = new object[12][];
@@ -65,7 +65,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J30_SpreadMatrixMovesInsertsAndRemoves()
+        public void SpreadMatrixMovesInsertsAndRemoves()
         {
             var grid = new object[,] { { 1, 2, 3 }, { 4, 5, 6 } };
             Assert.Equal(new object[] { 3, 1, 2, 6, 4, 5 }, AbstractSpreadMetaData.ArrayMoveColumn(grid, 2, 0).Cast<object>());
@@ -78,7 +78,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J31_LayoutResponseToGridWithEditsAndDrillDown()
+        public void LayoutResponseToGridWithEditsAndDrillDown()
         {
             var layout = new DataViewLayout();
             var block = new AlgorithmBlock { Position = 0, AllowChanges = true, Algorithm = "1" };
@@ -110,7 +110,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J32_LayoutEditingKeepsAlgorithmsAndChecksRules()
+        public void LayoutEditingKeepsAlgorithmsAndChecksRules()
         {
             var core = new CoreLayout { Title = "Sales" };
             var a = new InfocubeBlock { Position = 0, Heading = "Revenue", AllowChanges = true };
@@ -140,7 +140,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J32_DrillDownListKeepsTheAncestorsOfTheSelectedRow()
+        public void DrillDownListKeepsTheAncestorsOfTheSelectedRow()
         {
             var rows = new[] { null, Row(1, LTVGenum.Value, 5, 7), Row(2, LTVGenum.Value, 6, 8) };
             var list = SharedDrillDownUtilities.GetDrillDownList(rows[2], true, i => rows[i], new List<int> { 5, 6 });
@@ -151,7 +151,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J33_LayoutResultAsXmlTreeAndSchema()
+        public void LayoutResultAsXmlTreeAndSchema()
         {
             var response = new LayoutResponse
             {
@@ -184,7 +184,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J35_ChartCatalogueListXmlAndTreeFlattening()
+        public void ChartCatalogueListXmlAndTreeFlattening()
         {
             // the WPF host has the pack: URI scheme registered; WindowsBase registers it here
             Assert.Equal("pack", System.IO.Packaging.PackUriHelper.UriSchemePack);

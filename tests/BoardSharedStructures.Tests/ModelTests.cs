@@ -37,7 +37,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J22_EntityAggregationLinksTreeAndOrdering()
+        public void EntityAggregationLinksTreeAndOrdering()
         {
             Entity product = E(11, "Product", 2, 0), brand = E(12, "Brand", 2, 1), division = E(13, "Division", 2, 2), month = E(2, "Month", 1, 0);
             brand.LessAggregate.Add(product);
@@ -67,7 +67,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J23_EntityElementsListLooksUpElements()
+        public void EntityElementsListLooksUpElements()
         {
             var list = new FixedElements(E(11, "Product", 2, 0), new List<Element> { new Element(1, "P1", "Pen"), new Element(2, "P2", "Ink"), new Element(3, "P3", "Pad") });
             Assert.Equal(2, list.GetElementByCode("P2").Idx);
@@ -80,7 +80,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J24_CubeStructureAndVersions()
+        public void CubeStructureAndVersions()
         {
             var cube = C(1, "Sales", new[] { 11, 2 }, new[] { 12 });
             Assert.Equal(new[] { 11, 2, 12 }, cube.GetCubeEntityIdxs());
@@ -101,7 +101,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J25_DataDictionaryQueries()
+        public void DataDictionaryQueries()
         {
             var dd = new DataDictionary();
             foreach (var e in new[] { E(11, "Product", 2, 0), E(12, "Brand", 2, 1), E(2, "Month", 1, 0) })
@@ -118,7 +118,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J25_EntityRelationsRebuildLinksAndRejectUnknownEntities()
+        public void EntityRelationsRebuildLinksAndRejectUnknownEntities()
         {
             var source = new DataDictionary();
             var target = new DataDictionary();
@@ -137,7 +137,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J26_ClientFiltersMergeUpdateAndCopy()
+        public void ClientFiltersMergeUpdateAndCopy()
         {
             var context = new ClientFilters();
             context.Selections.Add("db", new List<UserSelection> { UserSelection.Create(11, UserSelectionMode.Keep, new[] { 1, 2 }) });
@@ -158,7 +158,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J26_NewSelectionDropsDynamicSelectionsOfTheSameTreeOnly()
+        public void NewSelectionDropsDynamicSelectionsOfTheSameTreeOnly()
         {
             var dd = new DataDictionary();
             foreach (var e in new[] { E(11, "Product", 2, 0), E(12, "Brand", 2, 1), E(21, "Customer", 3, 0) })
@@ -170,7 +170,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J27_ServerFiltersToElementSets()
+        public void ServerFiltersToElementSets()
         {
             var all = Enumerable.Range(0, 10).Select(i => new Element(i, "C" + i, "D" + i)).ToList();
             var bytes = new FilterParams { FilterMode = FiltersTypeEnum.BytePosition, BytePosition = new byte[] { 0x05, 0x02 } };
@@ -183,7 +183,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J28_DatabaseSettingsChecks()
+        public void DatabaseSettingsChecks()
         {
             var time = new DBManager_TimeProperties { YearFrom = 1800, YearTo = 2020 };
             Assert.True(time.IsStartValueOutOfRange());

@@ -14,7 +14,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J36_ProcedureListsMergeDatabasesRenameAndMailboxSorts()
+        public void ProcedureListsMergeDatabasesRenameAndMailboxSorts()
         {
             var comparer = new CoreProceduresComparer();
             var saved = new List<CoreProcedure> { P("P1"), P("P2") };

@@ -37,7 +37,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J17_PasswordHashAndUserAndProfileEquality()
+        public void PasswordHashAndUserAndProfileEquality()
         {
             // SHA-1 of the UTF-16 bytes of "secret", in base 64
             Assert.Equal("mt4HJVdyhJJ1JjJu9CQfZkGsOU8=", BoardAuthenticationObject.ComputePasswordHashSHA1("secret"));
@@ -80,7 +80,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J18_PasswordPolicyRules()
+        public void PasswordPolicyRules()
         {
             string message;
             Assert.True(SecurityServiceUtils.CheckPasswordComplexity("Budget2024", out message));
@@ -98,7 +98,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J20_IdentityPrincipalPolicyAndClaims()
+        public void IdentityPrincipalPolicyAndClaims()
         {
             var claims = new DefaultClaimSet(
                 new Claim(ClaimTypes.Name, "ann", Rights.Identity),
@@ -128,7 +128,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J20_IdentityRefusesAnEmptyNameClaim()
+        public void IdentityRefusesAnEmptyNameClaim()
         {
             var claims = new DefaultClaimSet(new Claim(ClaimTypes.Name, "", Rights.Identity));
             Assert.Throws<Exception>(() => new BoardIdentity(claims));

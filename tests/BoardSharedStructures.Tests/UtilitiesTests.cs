@@ -26,7 +26,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J03_SerializationHelperRoundTripsBinaryGzipAndXml()
+        public void SerializationHelperRoundTripsBinaryGzipAndXml()
         {
             var o = new Item { Name = "a", Values = { 1, 2 } };
             Assert.Equal("a", ((Item)SerializationHelper.DeserializeFromString(SerializationHelper.SerializeToString(o))).Name);
@@ -47,7 +47,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J06_HashtablesRoundTripAndConvert()
+        public void HashtablesRoundTripAndConvert()
         {
             var doubles = new IntDoubleHashtable();
             doubles.Add(1, 1.5);
@@ -96,16 +96,16 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J14_StackFramesToStrListsTheInnermostFrames()
+        public void StackFramesToStrListsTheInnermostFrames()
         {
             var lines = BoardDiagnostic.StackFramesToStr(2).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(2, lines.Length);
             Assert.Contains("BoardDiagnostic.StackFramesToStr(Int32)", lines[0]);
-            Assert.Contains(nameof(J14_StackFramesToStrListsTheInnermostFrames) + "()", lines[1]);
+            Assert.Contains(nameof(StackFramesToStrListsTheInnermostFrames) + "()", lines[1]);
         }
 
         [Fact]
-        public void J05_ClonerCopiesObjectsDeeply()
+        public void ClonerCopiesObjectsDeeply()
         {
             var o = new Item { Name = "a", Values = { 1, 2 } };
             foreach (var c in new[] { Cloner.Clone(o), Cloner.XmlClone(o), Cloner.DCSClone(o) })
@@ -117,7 +117,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J07_DictionaryWrapperKeepsFirstOrReplacesAndThrowsWhenEmpty()
+        public void DictionaryWrapperKeepsFirstOrReplacesAndThrowsWhenEmpty()
         {
             var d = new GenericDictionaryWrapper<string, int>();
             d.PutIfAbsent("a", 1);
@@ -133,7 +133,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J08_SecureFileRoundTrips()
+        public void SecureFileRoundTrips()
         {
             var file = Path.Combine(NewDir(), "settings.dat");
             SecureSerializer.WriteSecureFile(new List<string> { "x", "y" }, file);
@@ -142,7 +142,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J08_SecureFileRejectsTamperingAndWrongType()
+        public void SecureFileRejectsTamperingAndWrongType()
         {
             var file = Path.Combine(NewDir(), "settings.dat");
             SecureSerializer.WriteSecureFile(new List<string> { "x" }, file);
@@ -158,7 +158,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J09_ZipperStoresReadsAndDeletesEntries()
+        public void ZipperStoresReadsAndDeletesEntries()
         {
             var zip = Path.Combine(NewDir(), "store.zip");
             Zipper.WriteInZip(new MemoryStream(Encoding.UTF8.GetBytes("hello")), zip, @"folder\a.txt");
@@ -177,7 +177,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J15_PurgeRemovesOldFilesAndHttpFilesWithoutDash()
+        public void PurgeRemovesOldFilesAndHttpFilesWithoutDash()
         {
             var dir = NewDir();
             var plain = Path.Combine(dir, "image.png");

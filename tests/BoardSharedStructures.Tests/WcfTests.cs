@@ -31,7 +31,7 @@ namespace BoardSharedStructures.Tests
         // config element would) nor runs client message inspectors on a fault reply (its typed proxy throws
         // first), so the call goes through a raw request channel and the reply is handed to the inspector.
         [Fact]
-        public void J52_FailingCallThroughHostedServiceReachesClientAsBoardServerException()
+        public void FailingCallThroughHostedServiceReachesClientAsBoardServerException()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -66,7 +66,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J52_PackAndGetServerExceptionSortExceptions()
+        public void PackAndGetServerExceptionSortExceptions()
         {
             var noHost = new CommunicationException("x", new SocketException((int)SocketError.HostNotFound));
             Assert.Equal("could not find host 'srv'. Please check the hostname and try again.", ExceptionManagement.PackServerException(noHost, "srv").Message);
@@ -83,7 +83,7 @@ namespace BoardSharedStructures.Tests
         }
 
         [Fact]
-        public void J53_StreamedFileCopiesItsStreamAndCarriesCredentials()
+        public void StreamedFileCopiesItsStreamAndCarriesCredentials()
         {
             var source = new MemoryStream(new byte[] { 1, 2, 3 });
             var info = new CapsuleFileInfo(source, "Sales.cpn", 3, true);
