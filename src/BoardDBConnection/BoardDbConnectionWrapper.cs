@@ -105,7 +105,6 @@ namespace BoardDBConnection
                 BoardUtilities.BoardAsyncLogger.Log(ServerFolders.LogPath + "SQLError.log", e.Message, false);
                 throw;
             }
-            return null;
 
         }
 

@@ -12,6 +12,7 @@ namespace BoardDBConnection
 {
     public sealed class SelectAndUpdateStack
     {
+        private static readonly Regex regexFrom = new Regex("\\s{1,}FROM\\s{1,}", RegexOptions.IgnoreCase);
         private readonly RDBMSType m_RDBMSType;
          
         private readonly DbTransaction m_Transaction;
@@ -166,7 +167,6 @@ namespace BoardDBConnection
 
             m_primaryKeys = GetPrimaryKeys(adp, tableName);
 
-            string query = m_Query.ToUpper();
             string owner = null;
             string table = tableName;
             if (tableName.Contains("."))
@@ -186,7 +186,7 @@ namespace BoardDBConnection
                 }
                 else
                 {
-                    int fromIndex = new Regex("\\s{1,}FROM\\s{1,}", RegexOptions.IgnoreCase).Match(m_Query).Index;
+                    int fromIndex = regexFrom.Match(m_Query).Index;
                     StringBuilder sb = new StringBuilder(", ");
                     string pk;
                     foreach (TypedPair<string, Type> tp in PrimaryKeys)
@@ -258,7 +258,6 @@ namespace BoardDBConnection
 
         private static string GetTableName(string query)
         {
-            Regex regexFrom = new Regex("\\s{1,}FROM\\s{1,}", RegexOptions.IgnoreCase);
             Regex regexTableName = new Regex("[^ ]+", RegexOptions.IgnoreCase);
             Match mFrom = regexFrom.Match(query);
             Match mTable = regexTableName.Match(query.Substring(mFrom.Index + mFrom.Length));
@@ -274,8 +273,7 @@ namespace BoardDBConnection
             
             List<TypedPair<string, Type>> PKs = new List<TypedPair<string, Type>>();
 
-            string query = m_Query.ToUpper();
-            int fromIndex = new Regex("\\s{1,}FROM\\s{1,}", RegexOptions.IgnoreCase).Match(m_Query).Index;
+            int fromIndex = regexFrom.Match(m_Query).Index;
             adp.SelectCommand.CommandText = "SELECT * " + m_Query.Substring(fromIndex, m_Query.Length - fromIndex);
             var keySet = new DataSet();
             adp.FillSchema(keySet, SchemaType.Source, tableName);
