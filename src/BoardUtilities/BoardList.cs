@@ -13,7 +13,6 @@ using System.Xml.Serialization;
 
 namespace BoardUtilities
 {
-    [DataContract(Namespace = "http://jalmenia.com/Schemas/")]
     [XmlRoot(Namespace = "http://jalmenia.com/Schemas/", ElementName = "BoardList")]
     [Serializable]
     public class BoardList<T> : List<T>, IXmlSerializable

@@ -15,6 +15,7 @@ using System.IO;
 namespace BoardSharedStructures.Security
 {
     [DataContract(Namespace = ServerSettings.BOARD_NAMESPACE)]
+    [KnownType(typeof(BoardList<Guid>))]
     [Serializable]
     [XmlRoot(Namespace = ServerSettings.BOARD_NAMESPACE)]
     public class BoardSecurityProfile : BoardBindableClass
