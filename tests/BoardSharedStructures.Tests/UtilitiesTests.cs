@@ -75,6 +75,15 @@ namespace BoardSharedStructures.Tests
             var fast = new GenericSerializableHashtableFast<int, string>();
             fast.Add(7, "seven");
             Assert.Equal("seven", Cloner.XmlClone(fast)[7]);
+            var fastNames = new GenericSerializableHashtableFast<string, int>(false);
+            fastNames.Add("One", 1);
+            Assert.True(fastNames.Contains("one"));
+            foreach (var back in new[] { Cloner.XmlClone(fastNames), DataContractClone(fastNames) })
+                Assert.True(back.Contains("one"));
+            var fastSkus = new GenericSerializableHashtableFast<string, int>(true);
+            fastSkus.Add("SKU-7a", 1);
+            fastSkus.Add("SKU-7A", 2);
+            Assert.Equal(2, DataContractClone(fastSkus).Count);
 
             var deepest = new DeepestEntityHashtable();
             var inner = new IntStringHashtable();

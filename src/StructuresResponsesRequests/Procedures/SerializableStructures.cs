@@ -267,6 +267,14 @@ namespace BoardUtilities
 
         private bool m_isCaseSensitive = true;
 
+        // A DataContract serializer runs no constructor and sets DataValuesSerialize before IsCaseSensitive:
+        // start case-sensitive, as the constructor does, so that no key is dropped before IsCaseSensitive comes.
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            m_isCaseSensitive = true;
+        }
+
         [XmlAttribute]
         [DataMember]
         public bool IsCaseSensitive
@@ -276,7 +284,7 @@ namespace BoardUtilities
             {
                 m_isCaseSensitive = value;
                 var temp = data;
-                m_dataDictionary = new Dictionary<TKey, TValue>();
+                m_dataDictionary = new Dictionary<TKey, TValue>(value ? null : StringComparer.InvariantCultureIgnoreCase as IEqualityComparer<TKey>);
 
                 foreach (var key in temp.Keys)
                 {
@@ -315,7 +323,7 @@ namespace BoardUtilities
                 }
                 else
                 {
-                    var deserializedDictionary = new Dictionary<TKey, TValue>(value.Length);
+                    var deserializedDictionary = new Dictionary<TKey, TValue>(value.Length, IsCaseSensitive ? null : StringComparer.InvariantCultureIgnoreCase as IEqualityComparer<TKey>);
                     foreach (var tp in value)
                     {
                         if (tp.First != null && !deserializedDictionary.ContainsKey(tp.First))
