@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
@@ -43,6 +44,7 @@ namespace BoardUtilities
                 {
                     stream.Position = 0;
                     BinaryFormatter formatter = new BinaryFormatter();
+                    formatter.Binder = new DataTypesBinder();
                     return formatter.Deserialize(stream);
                 }
             }
@@ -74,7 +76,10 @@ namespace BoardUtilities
                 {
                     stream.Position = 0;
                     BinaryFormatter formatter = new BinaryFormatter();
-                    formatter.Serialize(stream, value);
+                    // Serialized in full first: a value too large for the view leaves the stored one untouched.
+                    MemoryStream serialized = new MemoryStream();
+                    formatter.Serialize(serialized, value);
+                    serialized.WriteTo(stream);
                     stream.Flush();
                 }
             }

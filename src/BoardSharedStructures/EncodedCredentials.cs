@@ -14,7 +14,8 @@ namespace BoardSharedStructures
 
         public Credentials GetCredentials()
         {
-            return credentials == null ? null : (Credentials)BoardUtilities.SerializationHelper.DeserializeFromBytes(credentials);
+            return credentials == null ? null : (Credentials)BoardUtilities.SerializationHelper.DeserializeFromBytes(credentials, true,
+                new BoardUtilities.DataTypesBinder(typeof(Credentials), typeof(BoardClaim)));
         }
 
         public virtual void SetCredentials(Credentials cred)

@@ -197,7 +197,7 @@ namespace BoardUtilities
 
                     MemoryStream dataStream = new MemoryStream( data );
                     dataStream.Seek( 0, SeekOrigin.Begin );
-                    object result = new BinaryFormatter().Deserialize( dataStream );
+                    object result = new BinaryFormatter { Binder = new DataTypesBinder() }.Deserialize( dataStream );
                     dataStream.Close();
                     return result;
                 }

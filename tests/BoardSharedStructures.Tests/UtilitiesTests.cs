@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using BoardCapsuleManager;
+using BoardSharedStructures.Security;
 using BoardUtilities;
 using Xunit;
 
@@ -148,6 +149,22 @@ namespace BoardSharedStructures.Tests
             SecureSerializer.WriteSecureFile(new List<string> { "x", "y" }, file);
             Assert.True(File.Exists(file + "2"));
             Assert.Equal(new[] { "x", "y" }, SecureSerializer.ReadSecureFile<List<string>>(file));
+            // the folder profiles, as FolderProfileManager stores them
+            var profiles = new GenericSerializableHashtableFast<string, FolderProfile>();
+            profiles.Add("Sales", new FolderProfile { Name = "Sales", Rules = new System.Collections.ObjectModel.ObservableCollection<FolderProfileRule> { new FolderProfileRule { Folder = "Budget" } } });
+            SecureSerializer.WriteSecureFile(profiles, file);
+            Assert.Equal("Budget", SecureSerializer.ReadSecureFile<GenericSerializableHashtableFast<string, FolderProfile>>(file).data["Sales"].Rules[0].Folder);
+        }
+
+        [Fact]
+        public void MemoryMappedFileKeepsTheStoredValueWhenANewOneDoesNotFit()
+        {
+            var name = "tests" + Guid.NewGuid().ToString("N");
+            BoardMemoryMappedFile.SetValueToMMF("k", "small", name);
+            Assert.ThrowsAny<NotSupportedException>(() => BoardMemoryMappedFile.SetValueToMMF("k", new string('x', 5000), name));
+            Assert.Equal("small", BoardMemoryMappedFile.GetValueFromMMF("k", name));
+            BoardMemoryMappedFile.SetValueToMMF("k", new DirectoryInfo(Path.GetTempPath()), name);
+            Assert.Null(BoardMemoryMappedFile.GetValueFromMMF("k", name));
         }
 
         [Fact]
@@ -156,6 +173,9 @@ namespace BoardSharedStructures.Tests
             var file = Path.Combine(NewDir(), "settings.dat");
             SecureSerializer.WriteSecureFile(new List<string> { "x" }, file);
             Assert.Throws<Exception>(() => SecureSerializer.ReadSecureFile<Hashtable>(file));
+            // a file holding other than plain data is not built
+            SecureSerializer.WriteSecureFile(new DirectoryInfo(Path.GetTempPath()), file + "x");
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SecureSerializer.ReadSecureFile<DirectoryInfo>(file + "x"));
             foreach (var f in new[] { file, file + "2" })
             {
                 var bytes = File.ReadAllBytes(f);

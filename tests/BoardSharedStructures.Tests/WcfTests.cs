@@ -98,6 +98,11 @@ namespace BoardSharedStructures.Tests
             Assert.Equal("pw", cred.Password);
             Assert.Equal(LicenseEnum.Wpf, cred.ClientLicense);
             Assert.False(info.IsClaimBased);
+            info.SetCredentials(new Credentials("ann", null, LicenseEnum.Wpf, new JWTClaim { Token = "t" }));
+            Assert.True(info.IsClaimBased);
+            // a header holding other data than credentials is not built
+            info.credentials = BoardUtilities.SerializationHelper.SerializeToBytes(new System.Collections.Generic.List<string> { "ann" });
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => info.GetCredentials());
         }
     }
 }

@@ -84,7 +84,7 @@ namespace BoardUtilities
 			return DeserializeFromBytes(b, true);
 		}
 
-		public static object DeserializeFromBytes(byte[] b, bool decompress)
+		public static object DeserializeFromBytes(byte[] b, bool decompress, SerializationBinder binder = null)
 		{
 			if (b == null || b.Length == 0)
 				return null;
@@ -110,6 +110,8 @@ namespace BoardUtilities
 			using (var ms = new MemoryStream(b))
 			{
 				var formatter = new BinaryFormatter();
+				if (binder != null)
+					formatter.Binder = binder;
 				var t = formatter.Deserialize(ms);
 				return t;
 			}

@@ -179,6 +179,7 @@ namespace BoardUtilities
 			using (MemoryStream memStream = new MemoryStream(decryptedData))                
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new DataTypesBinder();
 				returnObject = formatter.Deserialize( memStream );
                 memStream.Close();
 			}
