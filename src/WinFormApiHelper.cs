@@ -127,11 +127,11 @@ namespace BoardUtilities
 
         #region Utility Functions
 
-        internal static long VarPtr(object o)
+        // The object stays pinned until the caller frees the handle, after the native call that uses the address.
+        internal static long VarPtr(object o, out System.Runtime.InteropServices.GCHandle handle)
         {
-            System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(o, System.Runtime.InteropServices.GCHandleType.Pinned);
+            handle = System.Runtime.InteropServices.GCHandle.Alloc(o, System.Runtime.InteropServices.GCHandleType.Pinned);
             long address = handle.AddrOfPinnedObject().ToInt64();
-            handle.Free();
             return address;
         }
         [DllImport("kernel32", EntryPoint = "UnmapViewOfFile")]

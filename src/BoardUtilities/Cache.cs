@@ -87,11 +87,13 @@ namespace BoardUtilities
                     new ApiHelper.SECURITY_ATTRIBUTES();
                 saAccess.nLength = Marshal.SizeOf( saAccess );
                 saAccess.bInheritHandle = 0;
-                saAccess.lpSecurityDescriptor = ApiHelper.VarPtr( sdAccess );
+                GCHandle pinned;
+                saAccess.lpSecurityDescriptor = ApiHelper.VarPtr( sdAccess, out pinned );
 
                 // Backed by the paging file, read/write access; the first 4 bytes hold the length.
                 ptr = new IntPtr(-1);
                 hMapping = ApiHelper.CreateFileMapping( ptr, ref saAccess, 4, 0, (int)( dataStream.Length + 4 ), ref mappingName );
+                pinned.Free();
                 if ( hMapping == 0 )
                     throw ( new IOException( string.Format( Localize.Me( "CreateFileMapping failed: {0}" ),
                         ApiHelper.GetWin32ErrorMessage( Marshal.GetLastWin32Error() ) ) ) );

@@ -72,10 +72,12 @@ namespace BoardUtilities
                 new ApiHelper.SECURITY_ATTRIBUTES();
             saMutexAccess.nLength = Marshal.SizeOf( saMutexAccess ); 
             saMutexAccess.bInheritHandle = 0; 
-            saMutexAccess.lpSecurityDescriptor = ApiHelper.VarPtr(sdMutexAccess);
+            GCHandle pinned;
+            saMutexAccess.lpSecurityDescriptor = ApiHelper.VarPtr(sdMutexAccess, out pinned);
 
 
             mMutex = ApiHelper.CreateMutex( ref saMutexAccess, 0, ref mName );
+            pinned.Free();
             if( mMutex == 0 )
             {
                 throw( new Exception( 
