@@ -74,7 +74,38 @@ namespace Board.Reporting.Excel
         private static T GetPropertyXaml<T>(this IWorkbook workbook, string key)
         {
             return workbook.CustomDocumentProperties.Get<T>(key,
-                                                  f => System.Windows.Markup.XamlReader.Parse(f));
+                                                  f => ParseBoardXaml(f));
+        }
+
+        /// <summary>
+        /// Parses markup kept in a document: only types of Board, of WPF and plain data are built, and no method is called
+        /// by a data provider, a factory method or constructor arguments.
+        /// </summary>
+        internal static object ParseBoardXaml(string xaml)
+        {
+            using (var reader = new System.Xaml.XamlXmlReader(new System.IO.StringReader(xaml), System.Windows.Markup.XamlReader.GetWpfSchemaContext()))
+            {
+                while (reader.Read())
+                {
+                    if ((reader.NodeType == System.Xaml.XamlNodeType.StartObject && !IsBoardXamlType(reader.Type.UnderlyingType)) ||
+                        (reader.NodeType == System.Xaml.XamlNodeType.StartMember &&
+                         (reader.Member == System.Xaml.XamlLanguage.FactoryMethod || reader.Member == System.Xaml.XamlLanguage.Arguments)))
+                    {
+                        throw new System.Windows.Markup.XamlParseException("The document property holds markup that is not allowed.");
+                    }
+                }
+            }
+            return System.Windows.Markup.XamlReader.Parse(xaml);
+        }
+
+        private static bool IsBoardXamlType(System.Type type)
+        {
+            return type != null && !typeof(System.Windows.Data.DataSourceProvider).IsAssignableFrom(type) &&
+                   (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(System.DateTime) ||
+                    type == typeof(System.Guid) || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic" ||
+                    type.Assembly == typeof(ClientFilters).Assembly || type.Assembly == typeof(System.Windows.Markup.NullExtension).Assembly ||
+                    type.Assembly == typeof(System.Windows.DependencyObject).Assembly || type.Assembly == typeof(System.Windows.UIElement).Assembly ||
+                    type.Assembly == typeof(System.Windows.FrameworkElement).Assembly);
         }
     }
 }

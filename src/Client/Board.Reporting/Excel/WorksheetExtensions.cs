@@ -61,7 +61,7 @@ namespace Board.Reporting.Excel
         private static T GetPropertyXaml<T>(this IWorksheet worksheet, string key)
         {
             return worksheet.CustomProperties.Get<T>(key,
-                                                  f => System.Windows.Markup.XamlReader.Parse(f));
+                                                  f => WorkbookExtensions.ParseBoardXaml(f));
         }
     }
 }
