@@ -176,7 +176,7 @@ namespace BoardSharedStructures
 		/// Gets/Sets list of SerializableExtractionMetadata objects
 		/// </summary>
 		[DataMember]
-		[XmlAttribute]
+		[XmlElement]
 		public List<SerializableExtractionMetadata> ExtractionMetadataList
 		{
 			get
