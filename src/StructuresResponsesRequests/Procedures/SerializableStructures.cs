@@ -275,6 +275,12 @@ namespace BoardUtilities
             m_isCaseSensitive = true;
         }
 
+        // Null, the default comparer, unless the table is case-insensitive and its keys are strings.
+        private IEqualityComparer<TKey> KeyComparer
+        {
+            get { return m_isCaseSensitive ? null : StringComparer.InvariantCultureIgnoreCase as IEqualityComparer<TKey>; }
+        }
+
         [XmlAttribute]
         [DataMember]
         public bool IsCaseSensitive
@@ -284,7 +290,7 @@ namespace BoardUtilities
             {
                 m_isCaseSensitive = value;
                 var temp = data;
-                m_dataDictionary = new Dictionary<TKey, TValue>(value ? null : StringComparer.InvariantCultureIgnoreCase as IEqualityComparer<TKey>);
+                m_dataDictionary = new Dictionary<TKey, TValue>(KeyComparer);
 
                 foreach (var key in temp.Keys)
                 {
@@ -323,7 +329,7 @@ namespace BoardUtilities
                 }
                 else
                 {
-                    var deserializedDictionary = new Dictionary<TKey, TValue>(value.Length, IsCaseSensitive ? null : StringComparer.InvariantCultureIgnoreCase as IEqualityComparer<TKey>);
+                    var deserializedDictionary = new Dictionary<TKey, TValue>(value.Length, KeyComparer);
                     foreach (var tp in value)
                     {
                         if (tp.First != null && !deserializedDictionary.ContainsKey(tp.First))
