@@ -202,11 +202,7 @@ namespace BoardSharedStructures.Tests
             Assert.Equal(new[] { 3, 2, 1 }, read.ToArray());
             Assert.Equal(new[] { 3, 2, 1 }, read.Observable.ToArray());
             // the data-contract serializer goes through the same XML
-            var contract = new System.Runtime.Serialization.DataContractSerializer(typeof(BoardList<int>));
-            var stream = new MemoryStream();
-            contract.WriteObject(stream, list);
-            stream.Position = 0;
-            Assert.Equal(new[] { 3, 2, 1 }, ((BoardList<int>)contract.ReadObject(stream)).ToArray());
+            Assert.Equal(new[] { 3, 2, 1 }, UtilitiesTests.DataContractClone(list).ToArray());
 
             var group = new AdvancedObservableDataModel<Leaf>(new List<Leaf> { new Leaf(), new Leaf() });
             var tree = new AdvancedObservableDataModel<ITreeListViewItem>(new List<ITreeListViewItem> { new Leaf(), group });

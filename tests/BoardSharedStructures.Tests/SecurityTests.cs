@@ -74,11 +74,7 @@ namespace BoardSharedStructures.Tests
             // a profile's folder profiles go through the data-contract serializer
             var g = profile();
             g.FolderProfiles.Add(Guid.NewGuid());
-            var contract = new System.Runtime.Serialization.DataContractSerializer(typeof(BoardSecurityProfile));
-            var stream = new System.IO.MemoryStream();
-            contract.WriteObject(stream, g);
-            stream.Position = 0;
-            Assert.Equal(g.FolderProfiles, ((BoardSecurityProfile)contract.ReadObject(stream)).FolderProfiles);
+            Assert.Equal(g.FolderProfiles, UtilitiesTests.DataContractClone(g).FolderProfiles);
 
             // a stored user keeps its lockout count and password date when it is loaded
             var stored = (BoardUser)new System.Xml.Serialization.XmlSerializer(typeof(BoardUser)).Deserialize(new System.IO.StringReader(

@@ -94,7 +94,7 @@ namespace BoardSharedStructures.Tests
             Assert.Equal("c", roundTrip[5][3]);
         }
 
-        private static T DataContractClone<T>(T o)
+        internal static T DataContractClone<T>(T o)
         {
             var serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(T));
             using (var stream = new MemoryStream())
